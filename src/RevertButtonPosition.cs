@@ -1,0 +1,11 @@
+using DarkTonic.MasterAudio;
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so attaching it adds no behaviour.
+/// </summary>
+public class RevertButtonPosition : MonoBehaviour
+{
+	
+}
