@@ -59,11 +59,12 @@ public class KlocekScript : MonoBehaviour {
 		}
 	}
 	private void Awake() {
-		mouseYDelta = mouseYDeltaOriginal;
+		mouseYDeltaOriginal = mouseYDelta;
 
 		signPillars = GetComponentsInChildren<SignPillarScript>();
 		edges = GetComponentsInChildren<KostkaEdgeScript>();
 		collidersBase = GetComponentInChildren<CollidersBaseScript>();
+		SetCollidersBase();
 		connectorEdges = GetComponentsInChildren<MeshConnectorEdge>();
 		meshConnectorsFirst = GetComponentsInChildren<MiniKlocekMeshConnectorFirst>();
 	}

@@ -82,7 +82,7 @@ public class KostkaEdgeScript : MonoBehaviour, IKlocekMaterial {
 		Mesh roundedMesh = (Mesh)Resources.Load("Models/Turn", typeof(Mesh));
 		GetComponent<MeshFilter>().sharedMesh = roundedMesh;
 		isRounded = true;
-		EdgeContainer container = transform.GetComponentInChildren<EdgeContainer>();
+		EdgesContainer container = transform.GetComponentInChildren<EdgesContainer>();
 		if(container != null) {
 			// Child meshes in the container get the same shared mesh, keeping the whole edge one
 			// shape.
@@ -97,7 +97,7 @@ public class KostkaEdgeScript : MonoBehaviour, IKlocekMaterial {
 		Mesh roundedMesh = (Mesh)Resources.Load("Models/simple_cube", typeof(Mesh));
 		GetComponent<MeshFilter>().sharedMesh = roundedMesh;
 		isRounded = false;
-		EdgeContainer container = transform.GetComponentInChildren<EdgeContainer>();
+		EdgesContainer container = transform.GetComponentInChildren<EdgesContainer>();
 		if(container != null) {
 			MeshFilter[] meshFilters = container.GetComponentsInChildren<MeshFilter>();
 			for(int i = 0; i < meshFilters.Length; i++) {

@@ -23,7 +23,7 @@ public class NextLevelButton : MonoBehaviour
 	{
 		// Shown only when the saved progress is beyond the current build index, e.g. progress 4 on
 		// index 3 enables it.
-		if (PlayerPrefs.GetInt ("level_progress", 1) > SceneManager.GetActiveScene ().buildIndex) {
+		if (FileBasedPrefs.GetInt ("level_progress", 1) > SceneManager.GetActiveScene ().buildIndex) {
 			image.DOFade (1f, 0.2f);
 			button.interactable = true;
 		} else {
@@ -42,7 +42,7 @@ public class NextLevelButton : MonoBehaviour
 	{
 		// The defaults differ, 1 and 0, but either branch enables the button when the progress
 		// covers the level or reaches the scene count.
-		if (PlayerPrefs.GetInt ("level_progress", 1) > levelIndex || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
+		if (FileBasedPrefs.GetInt ("level_progress", 1) > levelIndex || FileBasedPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
 			// Killing running fades first stops an earlier tween from overriding this alpha.
 			image.DOKill ();
 

@@ -22,7 +22,7 @@ public class PreviousLevelButton : MonoBehaviour
 		int levelIndex = SceneManager.GetActiveScene ().buildIndex - 1;
 		// Enabled from the second level on, or on any level once progress has reached the scene
 		// count.
-		if (levelIndex > 0 || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
+		if (levelIndex > 0 || FileBasedPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
 			image.DOFade (1f, 0.2f);
 			button.interactable = true;
 		} else {
@@ -43,7 +43,7 @@ public class PreviousLevelButton : MonoBehaviour
 		// Stops any click blink still running, so its OnComplete cannot fade the image back in
 		// after a hide.
 		image.DOKill ();
-		if (levelIndex > 0 || PlayerPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
+		if (levelIndex > 0 || FileBasedPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
 			image.DOFade (1f, 0.2f);
 			button.interactable = true;
 		} else {
@@ -65,7 +65,7 @@ public class PreviousLevelButton : MonoBehaviour
 		image.DOFade (0.3f, 0.15f).OnComplete(FadeBackIn);
 		MasterAudio.PlaySound (AudioConfig.CLICK, 0.3f, 0.8f);
 		// With all levels completed, Previous on index 1 wraps around to the last scene.
-		if (PlayerPrefs.GetInt ("level_progress", 0) >= SceneManager.sceneCountInBuildSettings && SceneManager.GetActiveScene ().buildIndex == 1) {
+		if (FileBasedPrefs.GetInt ("level_progress", 0) >= SceneManager.sceneCountInBuildSettings && SceneManager.GetActiveScene ().buildIndex == 1) {
 			// Time is paused and every tween is killed before the scene is replaced.
 			Time.timeScale = 0;
 			DOTween.KillAll ();
