@@ -73,7 +73,7 @@ public static class State
 
         n = 0;
         foreach (NadKlocekScript g in Object.FindObjectsOfType<NadKlocekScript>())
-            o.WriteLine("group " + n++ + " " + g.name + " " + Place(g) + " at " + Screen(g.transform.position));
+            o.WriteLine("group " + n++ + " " + g.name + " " + Place(g) + " at " + Screen(Centre(g)));
 
         n = 0;
         foreach (PairConnectorScript p in Object.FindObjectsOfType<PairConnectorScript>())
@@ -129,7 +129,9 @@ public static class State
         if (side != null)
         {
             KostkaScript cube = side.GetKostkaParent();
-            return "on side " + side.name + (cube != null ? " of " + cube.name : "") + (n.IsLifted() ? " lifted" : "");
+            int index = cube != null ? System.Array.IndexOf(cube.GetSideScripts() ?? new SideScript[0], side) : -1;
+            return "on side " + index + " " + side.name + " (" + side.GetFacingDirection() + ")" + (cube != null ? " of " + cube.name : "")
+                + (n.IsLifted() ? " lifted" : "");
         }
         if (klocki.Length > 0 && klocki.All(k => k.IsOnStaging()))
         {
@@ -137,6 +139,15 @@ public static class State
             return "tray page " + klocki[0].stagingPage + (page != null && !page.IsVisible() ? " (hidden)" : "");
         }
         return "moving";
+    }
+
+    // The group's klocki leave its transform when they dock, so its place on screen is their mean.
+    static Vector3 Centre(NadKlocekScript g)
+    {
+        if (g.klocki == null || g.klocki.Length == 0) return g.transform.position;
+        Vector3 sum = Vector3.zero;
+        foreach (KlocekScript k in g.klocki) sum += k.transform.position;
+        return sum / g.klocki.Length;
     }
 
     static void PrintFinger(TextWriter o, string name, Component finger)
