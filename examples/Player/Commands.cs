@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 public static class Commands
 {
     public const string Help =
-        "scene N                   load build index N now\n" +
+        "scene N                   load build index N now and run its first frame\n" +
         "wait SECONDS              run frames for that long (60 frames a second)\n" +
         "frames N                  run N frames\n" +
         "move X Y                  put the pointer at screen point X Y (read by the next frame)\n" +
@@ -52,7 +52,7 @@ public static class Commands
                 case "click": Click(Num(a, 1), Num(a, 2)); break;
                 case "drag": Drag(Num(a, 1), Num(a, 2), Num(a, 3), Num(a, 4), a.Length > 5 ? Int(a, 5) : 10); break;
                 case "key": Key(Arg(a, 1)); break;
-                case "button": ClickButton(Arg(a, 1)); break;
+                case "button": ClickButton(Arg(a, 1), output); break;
                 case "state": State.Print(output); break;
                 case "help": output.WriteLine(Help); break;
                 case "quit": return false;
@@ -91,6 +91,8 @@ public static class Commands
         if (index < 0 || index >= SceneManager.sceneCountInBuildSettings)
             throw new FormatException("scene: no build index " + index + " (0.." + (SceneManager.sceneCountInBuildSettings - 1) + ")");
         EngineHost.LoadScene(index);
+        // Unity runs a scene's first frame (Start, DontDestroyOnLoad calls there) before any input.
+        Frames(1);
     }
 
     /// <summary>Runs n frames, stopping early once Application.Quit was called.</summary>
@@ -134,12 +136,13 @@ public static class Commands
     }
 
     /// <summary>Clicks a UI button by its object name; the Button passes it on only while interactable.</summary>
-    public static void ClickButton(string name)
+    public static void ClickButton(string name, TextWriter output)
     {
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             if (b.gameObject.name == name)
             {
+                if (!b.interactable) output.WriteLine("button " + name + " is not interactable: the click does nothing");
                 b.OnPointerClick(new PointerEventData(EventSystem.current));
                 return;
             }

@@ -15,7 +15,7 @@ public static partial class Levels
 {
     public static readonly string[] Names = { "1a", "2a", "3a", "4a", "5a", "6a", "7a", "8a", "9a", "10a", "11a", "12a", "13a", "71a", "83a" };
 
-    static readonly Action[] Layouts = { Basic, Nested, Pillars, Movable, Basic, Trailer };
+    static readonly Action[] Layouts = { Basic, Nested, Pillars, Movable, Connectors, Trailer };
 
     // The camera looks down 30 degrees along the x = z diagonal, so the -x, -z and +y walls face it.
     static readonly Quaternion CamRot = Quaternion.Euler(30f, 45f, 0f);
@@ -48,6 +48,21 @@ public static partial class Levels
         Transform[] pages = Staging(2);
         Group(pages[0], 0, Vector3.down, new[] { new K(Vector3.zero, conn: (Vector3.right, EPairType.SPHERE)), new K(Vector3.forward) });
         Group(pages[1], 0, Vector3.down, new[] { new K(Vector3.zero, conn: (Vector3.left, EPairType.SPHERE)) });
+    }
+
+    // Cubes L and R side by side, a fixed SPHERE connector on R's top facing L: a klocek placed on
+    // L's top connects to it, and turning R breaks the pair. Cube T's top holds a collider base, so
+    // no klocek docks there. A second klocek keeps the level open.
+    static void Connectors()
+    {
+        Cube("KostkaL", null, Vector3.zero, 1);
+        KostkaScript r = Cube("KostkaR", null, Vector3.right, 1);
+        Connector(r.rotateTrans.GetComponentsInChildren<SideScript>()[2].transform, new Vector3(1f, 0.625f, 0f), Vector3.down, Vector3.left, EPairType.SPHERE);
+        Transform top = Cube("KostkaT", null, Vector3.forward, 1).rotateTrans.GetComponentsInChildren<SideScript>()[2].transform;
+        ColliderBase(top, top.position, Vector3.up);
+        Transform page = Staging(1)[0];
+        Group(page, 0, Vector3.down, new[] { new K(Vector3.zero, conn: (Vector3.right, EPairType.SPHERE)) });
+        Group(page, 1, Vector3.down, new[] { new K(Vector3.zero) });
     }
 
     static void Trailer()
@@ -289,12 +304,11 @@ public static partial class Levels
                     cells.Add((side.transform, normal));
                 }
         }
-        // Each sign sits on the first side of its face that it touches, sunk a little so a klocek
-        // sign's short ray starts outside its sphere.
+        // Each sign sits on the face, on the first side of its face that it touches.
         foreach (var s in signs ?? new (Vector3, EPairType)[0])
         {
             var cell = cells.Find(c => Vector3.Dot(s.at.normalized, c.normal) > 0.99f && Vector3.Distance(center + s.at, c.side.position) < 0.8f);
-            Corner(cell.side, center + s.at - cell.normal * 0.1f, cell.normal, s.type);
+            Corner(cell.side, center + s.at, cell.normal, s.type);
         }
         GameObject fill = Obj("EdgeFill", rotate.transform, center + new Vector3(-h, h, 0f));
         fill.transform.rotation = Quaternion.LookRotation(Vector3.forward);
@@ -316,7 +330,9 @@ public static partial class Levels
         Set(Add<KostkaCornerScript>(corner), "pairType", type);
         if (type == EPairType.NONE) return corner;
         GameObject sign = Obj("SignPillar", corner.transform);
+        // The sphere stays under a quarter unit, so a sign's short ray starts outside it.
         GameObject mesh = Obj("Mesh", sign.transform);
+        mesh.transform.localScale = Vector3.one * 0.5f;
         mesh.tag = "SignPillar";
         mesh.AddComponent<SphereCollider>();
         mesh.AddComponent<MeshRenderer>();
@@ -337,6 +353,17 @@ public static partial class Levels
         edge.AddComponent<MeshRenderer>();
         edge.AddComponent<MeshFilter>();
         Add<KostkaEdgeScript>(edge);
+    }
+
+    // A collider base holder with one base whose right axis is the face normal (the ray check's axis).
+    static void ColliderBase(Transform parent, Vector3 at, Vector3 normal)
+    {
+        GameObject holder = Obj("CollidersBase", parent, at);
+        holder.AddComponent<CollidersBaseScript>();
+        GameObject b = Obj("ColliderBase", holder.transform, at);
+        b.transform.rotation = RightTo(normal);
+        b.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.5f, 0.5f);
+        b.AddComponent<ColliderBaseScript>();
     }
 
     // ---- staging tray ----
@@ -398,6 +425,7 @@ public static partial class Levels
             mini.AddComponent<MeshRenderer>();
             mini.AddComponent<MiniKlocekScript>();
             Edge(Obj("Edges", kl.transform).transform, at + kl.transform.up * 0.3f, forward);
+            ColliderBase(kl.transform, at, -forward);
             if (k.sign.HasValue) Corner(Obj("Corners", kl.transform).transform, at + k.sign.Value.at, -forward, k.sign.Value.type);
             if (k.conn.HasValue) Connector(kl.transform, at, forward, k.conn.Value.dir, k.conn.Value.type);
             if (prev != null)

@@ -89,11 +89,16 @@ public static class Scenes
         Wire(prev, prev.GoToPreviousLevel);
         Wire(staging, staging.SwitchStaging);
 
-        GameObject rateGo = Obj("RateButton", ui);
-        rateGo.AddComponent<Image>();
-        rateGo.AddComponent<Button>();
-        RateAppScript rate = rateGo.AddComponent<RateAppScript>();
-        Wire(rate, rate.TryShowRateDialog);
+        // One rate button per prompt slot (showNumber 1, 2, 3).
+        for (int slot = 1; slot <= 3; slot++)
+        {
+            GameObject rateGo = Obj(slot == 1 ? "RateButton" : "RateButton" + slot, ui);
+            rateGo.AddComponent<Image>();
+            rateGo.AddComponent<Button>();
+            RateAppScript rate = rateGo.AddComponent<RateAppScript>();
+            rate.showNumber = slot;
+            Wire(rate, rate.TryShowRateDialog);
+        }
 
         GameObject rateTestGo = Obj("RateTestButton", ui);
         rateTestGo.AddComponent<Image>();

@@ -47,6 +47,15 @@ public static class State
         Scene scene = SceneManager.GetActiveScene();
         o.WriteLine("scene " + scene.buildIndex + " " + scene.name);
 
+        Camera cam = Camera.main;
+        BloomControl bloom = cam != null ? cam.GetComponent<BloomControl>() : null;
+        if (cam != null) o.WriteLine("camera size " + F(cam.orthographicSize, "F2") + (bloom != null && bloom.profile != null ? " bloom " + F(bloom.profile.bloom.settings.bloom.intensity, "F2") : ""));
+        LogoSceneScript logo = Object.FindObjectOfType<LogoSceneScript>();
+        HamsterLogoAnimationScript hamster = HamsterLogoAnimationScript.Get();
+        ElmeToLogoAnimator elme = ElmeToLogoAnimator.Get();
+        if (logo != null) o.WriteLine("logo alpha " + F(logo.GetComponent<SpriteRenderer>().color.a, "F2")
+            + (hamster != null ? " hamster scale " + F(hamster.transform.localScale.x, "F2") : "") + (elme != null ? " elme at " + elme.transform.localPosition : ""));
+
         LevelAnimator animator = LevelAnimator.Get();
         if (animator != null) o.WriteLine("level animating (input locked): " + YesNo(animator.IsAnimatingLevel()));
 
@@ -101,6 +110,10 @@ public static class State
             Image image = inner != null ? inner.GetComponent<Image>() : b.GetComponent<Image>();
             o.WriteLine("button " + b.name + " interactable " + YesNo(b.interactable) + (image != null ? " alpha " + F(image.color.a, "F2") : ""));
         }
+
+        csDestroyEffect[] effects = Object.FindObjectsOfType<csDestroyEffect>();
+        if (effects.Length > 0 || Object.FindObjectOfType<csShowAllEffect>() != null)
+            o.WriteLine("effects: " + (effects.Length == 0 ? "none" : string.Join(", ", effects.Select(e => e.name + " at " + e.transform.position))));
 
         foreach (Text t in Object.FindObjectsOfType<Text>())
             if (!string.IsNullOrEmpty(t.text)) o.WriteLine("text " + t.name + ": " + t.text);
