@@ -55,7 +55,6 @@ public static class Scenes
         go.transform.position = position;
         go.transform.rotation = rotation;
         Camera cam = go.AddComponent<Camera>();
-        cam.orthographic = true;
         cam.orthographicSize = size;
         return cam;
     }

@@ -25,8 +25,6 @@ namespace MadLevelManager
     {
         public static void SetLocked(string levelName, bool locked) { PlayerPrefs.SetInt("madlevel_locked_" + levelName, locked ? 1 : 0); }
 
-        public static bool IsLocked(string levelName) { return PlayerPrefs.GetInt("madlevel_locked_" + levelName, 0) == 1; }
-
         public static void SetCompleted(string levelName, bool completed) { PlayerPrefs.SetInt("madlevel_completed_" + levelName, completed ? 1 : 0); }
 
         public static bool IsCompleted(string levelName) { return PlayerPrefs.GetInt("madlevel_completed_" + levelName, 0) == 1; }

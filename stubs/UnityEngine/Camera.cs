@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: full-screen camera with Unity's orthographic (or perspective) projection.
+// Stand-in for UnityEngine.Camera: full-screen camera with Unity's orthographic projection.
 namespace UnityEngine
 {
     public sealed class Camera : Behaviour
@@ -13,17 +13,13 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
+        public bool orthographic { get; set; } = true; // TEMP until Levels.cs drops it
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public int pixelWidth => EngineHost.ScreenWidth;
         public int pixelHeight => EngineHost.ScreenHeight;
         public float aspect => (float)EngineHost.ScreenWidth / EngineHost.ScreenHeight;
-
-        // half height of the view at a depth along forward
-        float HalfHeight(float depth) => orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -31,7 +27,7 @@ namespace UnityEngine
             Vector3 d = position - t.position;
             Quaternion q = t.rotation;
             float x = Vector3.Dot(d, q * Vector3.right), y = Vector3.Dot(d, q * Vector3.up), z = Vector3.Dot(d, q * Vector3.forward);
-            float hy = HalfHeight(z), hx = hy * aspect;
+            float hy = orthographicSize, hx = hy * aspect;
             return new Vector3((x / hx + 1f) * 0.5f, (y / hy + 1f) * 0.5f, z);
         }
 
@@ -39,7 +35,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Quaternion q = t.rotation;
-            float hy = HalfHeight(position.z), hx = hy * aspect;
+            float hy = orthographicSize, hx = hy * aspect;
             return t.position + q * Vector3.right * ((position.x * 2f - 1f) * hx) + q * Vector3.up * ((position.y * 2f - 1f) * hy)
                 + q * Vector3.forward * position.z;
         }
@@ -53,7 +49,7 @@ namespace UnityEngine
         {
             Vector3 v = ScreenToViewportPoint(pos);
             Vector3 origin = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
+            return new Ray(origin, transform.forward);
         }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
-        public bool HasProperty(string name) => m_Colors.ContainsKey(name);
         public Color GetColor(string name) => m_Colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f);
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
     }

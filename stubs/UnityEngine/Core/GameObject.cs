@@ -25,7 +25,6 @@ namespace UnityEngine
         public string tag { get => m_Tag; set => m_Tag = value; }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public bool CompareTag(string tag) => m_Tag == tag;
-        public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
         internal GameObject Root { get { Transform t = m_Transform; while (t.m_Parent != null) t = t.m_Parent; return t.gameObject; } }
         // active, in a scene (not an asset) and alive: gets Awake/Start/Update

@@ -6,7 +6,6 @@ namespace UnityEngine.SceneManagement
         internal int m_Index;
         public int buildIndex => m_Index;
         public string name => m_Index >= 0 && m_Index < EngineHost.s_Scenes.Count ? EngineHost.s_Scenes[m_Index].name : "";
-        public bool isLoaded => m_Index >= 0 && m_Index == EngineHost.s_ActiveScene;
     }
 
     public static class SceneManager

@@ -11,19 +11,15 @@ namespace UnityEngine
     {
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => EngineHost.FrameTime * timeScale;
-        public static float unscaledDeltaTime => EngineHost.FrameTime;
         public static float time => (float)EngineHost.s_Time;
-        public static float unscaledTime => (float)EngineHost.s_UnscaledTime;
         public static float timeSinceLevelLoad => (float)(EngineHost.s_Time - EngineHost.s_LevelLoadTime);
         public static int frameCount => EngineHost.s_FrameCount;
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        None = 0, Escape = 27,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
     public static class Input
@@ -43,7 +39,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
     }
 
     public static class Application
@@ -51,70 +46,58 @@ namespace UnityEngine
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string persistentDataPath => EngineHost.DataFolder;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
         public static void Quit() => EngineHost.QuitRequested = true;
     }
 
+    // PlayerPrefs: ints kept in <data folder>/playerprefs.txt between runs
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> s_Values;
-        static string s_Folder;
+        static readonly IntFile store = new IntFile("playerprefs.txt");
+        public static int GetInt(string key, int defaultValue = 0) => store.Get(key, defaultValue);
+        public static void SetInt(string key, int value) => store.Set(key, value);
+    }
 
-        static Dictionary<string, object> Values
+    // ints by key in one file of the data folder ("key<TAB>value" lines), reloaded when the folder changes and after EngineHost.Reset
+    internal sealed class IntFile
+    {
+        readonly string fileName;
+        Dictionary<string, int> values;
+        string folder;
+
+        internal IntFile(string fileName)
+        {
+            this.fileName = fileName;
+            EngineHost.OnReset += () => values = null;
+        }
+
+        Dictionary<string, int> Values
         {
             get
             {
-                if (s_Values != null && s_Folder == EngineHost.DataFolder) return s_Values;
-                s_Folder = EngineHost.DataFolder;
-                s_Values = new Dictionary<string, object>();
-                string file = Path.Combine(s_Folder, "playerprefs.txt");
-                if (!File.Exists(file)) return s_Values;
+                if (values != null && folder == EngineHost.DataFolder) return values;
+                folder = EngineHost.DataFolder;
+                values = new Dictionary<string, int>();
+                string file = Path.Combine(folder, fileName);
+                if (!File.Exists(file)) return values;
                 foreach (string line in File.ReadAllLines(file))
                 {
-                    string[] p = line.Split('\t');
-                    if (p.Length != 3) continue;
-                    string key = Unescape(p[1]), v = Unescape(p[2]);
-                    if (p[0] == "i") s_Values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-                    else if (p[0] == "f") s_Values[key] = float.Parse(v, CultureInfo.InvariantCulture);
-                    else s_Values[key] = v;
+                    int tab = line.LastIndexOf('\t');
+                    if (tab > 0 && int.TryParse(line.Substring(tab + 1), NumberStyles.Integer, CultureInfo.InvariantCulture, out int v))
+                        values[line.Substring(0, tab)] = v;
                 }
-                return s_Values;
+                return values;
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetInt(string key, int value) { Values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        internal int Get(string key, int defaultValue) { return Values.TryGetValue(key, out int v) ? v : defaultValue; }
 
-        public static void Save()
+        internal void Set(string key, int value)
         {
+            Values[key] = value;
             StringBuilder sb = new StringBuilder();
-            foreach (var kv in Values)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string value = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-                sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(value)).Append('\n');
-            }
-            Directory.CreateDirectory(s_Folder);
-            File.WriteAllText(Path.Combine(s_Folder, "playerprefs.txt"), sb.ToString());
-        }
-
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        static string Unescape(string s)
-        {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
-                char c = s[++i];
-                sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-            }
-            return sb.ToString();
+            foreach (var kv in values) sb.Append(kv.Key).Append('\t').Append(kv.Value.ToString(CultureInfo.InvariantCulture)).Append('\n');
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, fileName), sb.ToString());
         }
     }
 
@@ -150,9 +133,9 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int s_Level = 2;
+        static int s_Level = 2; // the project's default quality entry
         public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => s_Level = index;
+        public static void SetQualityLevel(int index) => s_Level = index;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

@@ -16,9 +16,6 @@ namespace UnityEngine
         public static Color blue => new Color(0F, 0F, 1F, 1F);
         public static Color white => new Color(1F, 1F, 1F, 1F);
         public static Color black => new Color(0F, 0F, 0F, 1F);
-        public static Color yellow => new Color(1F, 0.921568632F, 0.0156862754F, 1F);
-        public static Color gray => new Color(0.5F, 0.5F, 0.5F, 1F);
-        public static Color grey => new Color(0.5F, 0.5F, 0.5F, 1F);
         public static Color clear => new Color(0F, 0F, 0F, 0F);
 
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
-
         // [0, 1] both inclusive, as Unity.
         public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));
 
@@ -17,15 +15,6 @@ namespace UnityEngine
             if (minInclusive < maxExclusive) return (int)(minInclusive + rng.NextInt64((long)maxExclusive - minInclusive));
             if (minInclusive > maxExclusive) return (int)(minInclusive - rng.NextInt64((long)minInclusive - maxExclusive));
             return minInclusive;
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                float z = Range(-1F, 1F), t = Range(0F, 2F * Mathf.PI), r = Mathf.Sqrt(1F - z * z);
-                return new Vector3(r * Mathf.Cos(t), r * Mathf.Sin(t), z) * Mathf.Pow(value, 1F / 3F);
-            }
         }
     }
 }
