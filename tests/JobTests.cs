@@ -59,9 +59,9 @@ public class JobTests
     [Fact]
     public void J05_TapSide_LiftsItsKlockiAndShowsRevertButton()
     {
-        Play p = new Play(2);
-        p.Do(Domino);
-        string s = p.Do("click 640 406;wait 1;state");
+        // Level "5a" (build 6): a group docked on a side of the tray's current page lifts when tapped.
+        Play p = new Play(6);
+        string s = p.Do("wait 3;drag 1045 495 640 534 20;wait 1;click 640 534;wait 1;state");
         Assert.Contains("lifted", s);
         Assert.Contains("revert button visible", s);
         Assert.Contains("revert button hidden", p.Do("click 200 650;wait 1;state"));
@@ -181,7 +181,8 @@ public class JobTests
     [Fact]
     public void J15_AfterSevenSeconds_FingerHintAppears()
     {
-        Play p = new Play(2);
+        // Level "5a" (build 6) starts with a klocek docked on a side, which the hint points at.
+        Play p = new Play(6);
         Assert.Contains("finger FingerTutorial alpha 0.00", p.Do("wait 3;state"));
         Assert.DoesNotContain("finger FingerTutorial alpha 0.00", p.Do("wait 4.8;state"));
     }

@@ -32,10 +32,12 @@ public static partial class Levels
         Common();
         puzzle = Obj("Puzzle").transform;
         (i >= 12 ? Basic : Layouts[i % Layouts.Length])();
-        // The hints watch the level's first klocek, as the inspector links them.
-        KlocekScript first = UnityEngine.Object.FindObjectOfType<KlocekScript>();
+        // The hints watch the klocek the scene holds docked (else the first one), as the inspector
+        // links them; the tap hint sits on it, the revert hint on the tray slot the button shows at.
+        KlocekScript first = Array.Find(UnityEngine.Object.FindObjectsOfType<KlocekScript>(), k => k.isOnSide) ?? UnityEngine.Object.FindObjectOfType<KlocekScript>();
         finger.klocek = first;
         fingerX.klocek = first;
+        if (first != null && first.isOnSide) finger.transform.position = first.transform.position - CamRot * Vector3.forward;
     }
 
     // ---- layouts ----
@@ -52,10 +54,11 @@ public static partial class Levels
 
     // Cubes L and R side by side, a fixed SPHERE connector on R's top facing L: a klocek placed on
     // L's top connects to it, and turning R breaks the pair. Cube T's top holds a collider base, so
-    // no klocek docks there. A second klocek keeps the level open.
+    // no klocek docks there. A second klocek keeps the level open; a third lies docked on L's -x
+    // side as the scene holds it, for the tap hint.
     static void Connectors()
     {
-        Cube("KostkaL", null, Vector3.zero, 1);
+        KostkaScript l = Cube("KostkaL", null, Vector3.zero, 1);
         KostkaScript r = Cube("KostkaR", null, Vector3.right, 1);
         Connector(r.rotateTrans.GetComponentsInChildren<SideScript>()[2].transform, new Vector3(1f, 0.625f, 0f), Vector3.down, Vector3.left, EPairType.SPHERE);
         Transform top = Cube("KostkaT", null, Vector3.forward, 1).rotateTrans.GetComponentsInChildren<SideScript>()[2].transform;
@@ -63,6 +66,25 @@ public static partial class Levels
         Transform page = Staging(1)[0];
         Group(page, 0, Vector3.down, new[] { new K(Vector3.zero, conn: (Vector3.right, EPairType.SPHERE)) });
         Group(page, 1, Vector3.down, new[] { new K(Vector3.zero) });
+        Docked(l.rotateTrans.GetComponentsInChildren<SideScript>()[0], Group(page, 2, Vector3.right, new[] { new K(Vector3.zero) }));
+    }
+
+    // A klocek the scene holds docked on a side, with what a docked klocek holds (isOnSide, its
+    // side, its group; the side lists it) under the cube's rotateTrans. Its group's klocki are
+    // filled in the inspector, so NadKlocekScript takes its fixed tray place for it, where it sits.
+    static void Docked(SideScript side, NadKlocekScript nad)
+    {
+        KlocekScript k = nad.GetComponentInChildren<KlocekScript>();
+        nad.klocki = new[] { k };
+        nad.transform.position = new Vector3(4.4f, -5.8f, -3.1f);
+        Camera.main.transform.position -= ScreenUp * 1.5f; // the camera frames that place too
+        k.transform.SetParent(side.transform.parent, true);
+        k.transform.position = side.transform.position + side.transform.right * 0.125f;
+        k.nadKlocek = nad;
+        k.isOnSide = true;
+        k.sideKlocekIsOn = side;
+        k.originalPosition = nad.transform.position;
+        side.kloceksOnSide.Add(k);
     }
 
     static void Trailer()
@@ -107,11 +129,12 @@ public static partial class Levels
         Group(page, 2, Vector3.forward, new[] { new K(Vector3.zero, pillar: EPillarType.FRONT) });
     }
 
-    // A movable cube on a 2x2x2 base: its sides slide it, its corner trails follow.
+    // A movable cube on a 2x2x2 base: its sides slide it, its corner trails follow; its SPHERE sign
+    // below meets the base's CUBE sign on top one unit along +z.
     static void Movable()
     {
-        Cube("Kostka", null, Vector3.zero, 2);
-        KostkaScript m = Cube("KostkaMovable", null, new Vector3(-0.5f, 1.5f, -0.5f), 1);
+        Cube("Kostka", null, Vector3.zero, 2, signs: new[] { (new Vector3(-0.5f, 1f, 0.5f), EPairType.CUBE) });
+        KostkaScript m = Cube("KostkaMovable", null, new Vector3(-0.5f, 1.5f, -0.5f), 1, signs: new[] { (Vector3.down * 0.5f, EPairType.SPHERE) });
         m.isMovable = true;
         m.disableRotation = true;
         foreach (SideScript side in m.rotateTrans.GetComponentsInChildren<SideScript>()) Add<MovableSideScript>(side.gameObject);
@@ -124,9 +147,10 @@ public static partial class Levels
             corner.AddComponent<TrailCornerRender>();
             foreach (bool front in new[] { true, false })
             {
-                GameObject col = Obj(front ? "FrontCollider" : "BackCollider", corner.transform, corner.transform.position + Vector3.right * (front ? 0.05f : -0.05f));
+                // Small triggers, front one ahead along +z: they fit in the gap between two sides.
+                GameObject col = Obj(front ? "FrontCollider" : "BackCollider", corner.transform, corner.transform.position + Vector3.forward * (front ? 0.03f : -0.03f));
                 SphereCollider sc = col.AddComponent<SphereCollider>();
-                sc.radius = 0.1f;
+                sc.radius = 0.015f;
                 sc.isTrigger = true;
                 col.AddComponent<TrailCollider>().isFront = front;
             }
@@ -142,7 +166,6 @@ public static partial class Levels
         cam.tag = "MainCamera";
         cam.transform.rotation = CamRot;
         Camera camera = cam.AddComponent<Camera>();
-        camera.orthographic = true;
         camera.orthographicSize = 4f;
         cam.AddComponent<BloomControl>().profile = Profile;
 
@@ -152,6 +175,7 @@ public static partial class Levels
         AssetsHolder assets = Add<AssetsHolder>(gm);
         Add<TouchManager>(gm);
         Add<ChordUtil>(gm);
+        Add<CloudSaveIOS>(gm);
         assets.levelKlockiMaterial = new Material { name = "klocki" };
         assets.levelBGMaterial = new Material { name = "bg" };
         assets.innerPillarSpriteColor = Color.white;
@@ -166,7 +190,14 @@ public static partial class Levels
 
         GameObject ripples = Obj("RipplesContainer");
         ripples.AddComponent<RipplesContainer>();
-        for (int i = 0; i < 2; i++) Sprite(Obj("Ripple", ripples.transform)).AddComponent<RippleScript>();
+        ripples.transform.rotation = CamRot;
+        // Ripple sprites facing the camera, at rest at scale zero as a shockwave leaves them.
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject ripple = Sprite(Obj("Ripple", ripples.transform));
+            ripple.transform.localScale = Vector3.zero;
+            ripple.AddComponent<RippleScript>().denyColor = new Color(1f, 0.2f, 0.2f, 1f);
+        }
         GameObject pillarSprites = Obj("InnePillarSprites");
         for (int i = 0; i < 2; i++) Sprite(Obj("InnePillarSprite", pillarSprites.transform)).AddComponent<InnePillarSprite>();
 
@@ -190,12 +221,16 @@ public static partial class Levels
         hud.AddComponent<Text>();
         Add<NewHUDFPS>(hud);
         finger = Sprite(Obj("FingerTutorial", null, ScreenRight * 2f)).AddComponent<FingerTutorial>();
-        fingerX = Sprite(Obj("FingerTutorialX", null, ScreenRight * 2f)).AddComponent<FingerTutorialX>();
+        fingerX = Sprite(Obj("FingerTutorialX", null, ScreenRight * 3.5f)).AddComponent<FingerTutorialX>();
         finger.mouseSprite = fingerX.mouseSprite = new Sprite { name = "mouse" };
+        // Their rest pose, the one their tap animation returns to.
+        finger.transform.rotation = fingerX.transform.rotation = Quaternion.Euler(26.671f, 45f, 0f);
     }
 
+    // A sprite facing the camera: it shows 20 units toward the camera from where it is placed.
     static Transform RevertButtonPrefab() => Prefab("RevertKlocekButton", go =>
     {
+        go.transform.rotation = CamRot;
         go.tag = "RevertKlocekButton";
         go.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
         Sprite(Obj("Sprite", go.transform));
@@ -307,7 +342,7 @@ public static partial class Levels
         // Each sign sits on the face, on the first side of its face that it touches.
         foreach (var s in signs ?? new (Vector3, EPairType)[0])
         {
-            var cell = cells.Find(c => Vector3.Dot(s.at.normalized, c.normal) > 0.99f && Vector3.Distance(center + s.at, c.side.position) < 0.8f);
+            var cell = cells.Find(c => Mathf.Abs(Vector3.Dot(s.at, c.normal) - h) < 0.01f && Vector3.Distance(center + s.at, c.side.position) < 0.8f);
             Corner(cell.side, center + s.at, cell.normal, s.type);
         }
         GameObject fill = Obj("EdgeFill", rotate.transform, center + new Vector3(-h, h, 0f));
@@ -372,6 +407,7 @@ public static partial class Levels
     static Transform[] Staging(int count)
     {
         GameObject container = Obj("StagingContainer");
+        manager.isStagingSwitch = count > 1;
         container.AddComponent<StagingContainer>();
         Transform[] pages = new Transform[count];
         for (int i = 0; i < count; i++)

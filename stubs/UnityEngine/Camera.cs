@@ -13,7 +13,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true; // TEMP until Levels.cs drops it
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
