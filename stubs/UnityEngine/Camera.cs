@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public int pixelWidth => EngineHost.ScreenWidth;
         public int pixelHeight => EngineHost.ScreenHeight;
         public float aspect => (float)EngineHost.ScreenWidth / EngineHost.ScreenHeight;

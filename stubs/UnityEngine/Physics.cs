@@ -115,15 +115,6 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
-        {
-            hitInfo = default;
-            bool found = false;
-            foreach (RaycastHit h in RaycastAll(ray, maxDistance))
-                if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
-            return found;
-        }
-
         static List<Collider> ActiveColliders()
         {
             List<Collider> list = new List<Collider>();
@@ -240,7 +231,5 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(layerName)) return -1;
             return System.Array.IndexOf(s_Names, layerName);
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
     }
 }

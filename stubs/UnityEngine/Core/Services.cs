@@ -133,9 +133,8 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int s_Level = 2; // the project's default quality entry
-        public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => s_Level = index;
+        const int ProjectLevel = 2; // the quality entry the project uses
+        public static int GetQualityLevel() => ProjectLevel;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
