@@ -34,7 +34,7 @@ namespace UnityEngine
         internal static readonly List<Object> s_PendingDestroy = new List<Object>();
         internal static readonly List<(string name, Action build)> s_Scenes = new List<(string, Action)>();
         internal static int s_ActiveScene = -1, s_PendingScene = -1, s_DeferAwake, s_FrameCount;
-        internal static double s_Time, s_UnscaledTime, s_LevelLoadTime;
+        internal static double s_Time, s_LevelLoadTime;
         static HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         static bool s_LastButton;
         static GameObject s_MouseTarget;
@@ -59,7 +59,7 @@ namespace UnityEngine
             }
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_PendingDestroy.Clear(); s_Scenes.Clear();
             s_ActiveScene = s_PendingScene = -1; s_DeferAwake = 0; s_FrameCount = 0;
-            s_Time = s_UnscaledTime = s_LevelLoadTime = 0;
+            s_Time = s_LevelLoadTime = 0;
             Time.timeScale = 1f;
             MousePosition = Vector3.zero; MouseButton = s_LastButton = false; s_MouseTarget = null;
             s_PendingKeys.Clear(); Input.Clear();
@@ -95,7 +95,6 @@ namespace UnityEngine
         {
             s_FrameCount++;
             s_Time += Time.deltaTime;
-            s_UnscaledTime += FrameTime;
 
             Input.SetFrame(MousePosition, MouseButton, MouseButton && !s_LastButton, !MouseButton && s_LastButton, s_PendingKeys);
             s_LastButton = MouseButton;
@@ -178,16 +177,6 @@ namespace UnityEngine
             if (s_DeferAwake > 0 || b.m_Awoken) return;
             b.m_Awoken = true;
             Call(b, Message(b, "Awake"), null);
-            RefreshEnabled(b);
-        }
-
-        // OnEnable / OnDisable when the behaviour starts or stops being awake, enabled and running
-        internal static void RefreshEnabled(MonoBehaviour b)
-        {
-            bool on = b.m_Awoken && b.m_Enabled && !b.m_Destroyed && !b.m_GameObject.m_Dying && b.m_GameObject.Running;
-            if (on == b.m_OnEnableCalled) return;
-            b.m_OnEnableCalled = on;
-            Call(b, Message(b, on ? "OnEnable" : "OnDisable"), null);
         }
 
         // go (and its active descendants) became running (nowRunning) or stopped running
@@ -201,8 +190,8 @@ namespace UnityEngine
                 foreach (Component c in g.m_Components.ToArray())
                 {
                     if (!(c is MonoBehaviour b) || b.m_Destroyed) continue;
-                    if (nowRunning) { Wake(b); RefreshEnabled(b); }
-                    else { RefreshEnabled(b); b.StopAllCoroutines(); }
+                    if (nowRunning) Wake(b);
+                    else b.StopAllCoroutines();
                 }
             }
         }
@@ -248,7 +237,6 @@ namespace UnityEngine
         static void EndBehaviour(MonoBehaviour b)
         {
             b.StopAllCoroutines();
-            if (b.m_OnEnableCalled) { b.m_OnEnableCalled = false; Call(b, Message(b, "OnDisable"), null); }
             if (b.m_Awoken) Call(b, Message(b, "OnDestroy"), null);
         }
 

@@ -29,14 +29,14 @@ namespace UnityEngine
         public bool enabled
         {
             get => m_Enabled;
-            set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour mb) EngineHost.RefreshEnabled(mb); }
+            set => m_Enabled = value;
         }
         public bool isActiveAndEnabled => m_Enabled && m_GameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken, m_Started, m_OnEnableCalled;
+        internal bool m_Awoken, m_Started;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
