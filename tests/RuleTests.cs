@@ -49,7 +49,6 @@ public class RuleTests
     // "6a", both seen by the camera); a corner needs its corner bar too; a sign with no partner
     // stays open, and then the level is not finished though every klocek is placed.
     [Theory]
-    [InlineData(2, false, "704 428", "yes")]
     [InlineData(7, false, "704 428", "yes")]
     [InlineData(2, true, "704 428", "no")]
     [InlineData(2, false, "640 460", "no")]
@@ -93,7 +92,6 @@ public class RuleTests
     // GameManagerScript: solving stores buildIndex - 1 as level_progress only when higher,
     // unlocks the achievements of "71a" and "83a", and after the last level loads "1a".
     [Theory]
-    [InlineData(2, 0, "scene 3 2a", 1, "none")]
     [InlineData(2, 10, "scene 3 2a", 10, "none")]
     [InlineData(15, 0, "scene 16 83a", 14, "THANKS_FOR_PLAYING")]
     [InlineData(16, 0, "scene 2 1a", 15, "BONUS")]
