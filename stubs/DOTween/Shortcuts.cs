@@ -62,7 +62,6 @@ namespace DG.Tweening
                     c = ev - s;
                     c.x = Shortest(c.x); c.y = Shortest(c.y); c.z = Shortest(c.z);
                 }
-                else if (mode == RotateMode.FastBeyond360) c = endValue - s;
                 else c = endValue;
             }, (t, p, li) =>
             {
@@ -70,7 +69,6 @@ namespace DG.Tweening
                 float e = t.E(p);
                 Vector3 d = new Vector3(c.x * e, c.y * e, c.z * e);
                 if (mode == RotateMode.LocalAxisAdd) target.localRotation = Quaternion.Euler(st) * Quaternion.Euler(d);
-                else if (mode == RotateMode.WorldAxisAdd) target.localRotation = Quaternion.Euler(d) * Quaternion.Euler(st);
                 else target.localRotation = Quaternion.Euler(new Vector3(st.x + d.x, st.y + d.y, st.z + d.z));
             });
         }
