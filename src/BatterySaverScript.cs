@@ -43,6 +43,14 @@ public class BatterySaverScript : MonoBehaviour {
 
     public void FadeIn()
     {
+        // Saver mode is shown by a dimmed icon at muteAlpha (0.4) instead of full alpha.
+        float alpha = 1f;
+        if (isBatterySave)
+        {
+            alpha = muteAlpha;
+        }
+        image.DOFade(alpha, 0.2f);
+        button.interactable = true;
     }
 
     public void FadeOut()

@@ -87,6 +87,7 @@ public class LevelAnimator : MonoBehaviour
 
         yield return new WaitForSeconds(INTRO_TIME);
         isAnimatingLevel = false;
+        UIScript.Get().AnimateStagingSwitchButtonIn();
     }
 
     /// <summary>

@@ -126,7 +126,7 @@ public class JobTests
         Play p = new Play(7);
         string s = p.Do("wait 3;key Escape;wait 1;state");
         Assert.Contains("menu open", s);
-        foreach (string b in new[] { "MuteButton", "MuteButtonMusic", "RestartButton", "ExitButton", "PreviousLevelButton" })
+        foreach (string b in new[] { "MuteButton", "MuteButtonMusic", "BatterySaverButton", "RestartButton", "ExitButton", "PreviousLevelButton" })
             Assert.Contains("button " + b + " interactable yes", s);
         Assert.Contains("cube 0 Kostka rotation (0.0, 0.0, 0.0)", p.Do("drag 672 273 772 273;wait 1;state"));
         s = p.Do("key Escape;wait 1;state");
@@ -157,23 +157,26 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_MuteButtons_KeptAcrossRunsAndApplied()
+    public void J13_MuteAndSaverButtons_KeptAcrossRunsAndApplied()
     {
         Play p = new Play(2);
-        p.Do("wait 3;key Escape;wait 1;button MuteButton;button MuteButtonMusic;wait 1");
+        string s = p.Do("wait 3;key Escape;wait 1;button MuteButton;button MuteButtonMusic;button BatterySaverButton;wait 1;state");
+        Assert.Contains("button BatterySaverButton interactable yes alpha 0.40", s);
         p = new Play(2, p.Data);
-        string s = p.Do("wait 3;state");
-        Assert.Contains("mute_state=1 mute_state_music=1", s);
+        s = p.Do("wait 3;state");
+        Assert.Contains("battery saver on bloom off lights on: DirectionalLight main light 0.90", s);
+        Assert.Contains("mute_state=1 mute_state_music=1 battery_save_state=1", s);
         Assert.True(DarkTonic.MasterAudio.MasterAudio.PlaylistsMuted);
         Assert.Contains("sounds: none", s);
     }
 
     [Fact]
-    public void J14_ClearedTrayPage_MovesOnToNextPageWithKlocki()
+    public void J14_SwitchButtonFlipsPage_ClearedPageMovesOnToNextWithKlocki()
     {
         Play p = new Play(2);
         Assert.Contains("group 1 NadKlocek tray page 1 (hidden)", p.Do("wait 3;state"));
-        string s = p.Do(Domino + ";state");
+        Assert.Contains("tray page 1\n", p.Do("button StagingSwitchButton;wait 1;state").Replace("\r", ""));
+        string s = p.Do("button StagingSwitchButton;wait 1;" + Domino + ";state");
         Assert.Contains("tray page 1", s);
         Assert.Contains("group 1 NadKlocek tray page 1 at (1045, 540)", s);
     }

@@ -89,6 +89,13 @@ public class RuleTests
         Assert.Contains("tray page " + page + "\n", p.Do("wait 1;state").Replace("\r", ""));
     }
 
+    // The intro's end brings the staging switch in, except on a level with a single page ("2a").
+    [Fact]
+    public void StagingSwitch_StaysHiddenOnSinglePageLevel()
+    {
+        Assert.Contains("button StagingSwitchButton interactable no alpha 0.00", new Play(3).Do("wait 3;state"));
+    }
+
     // GameManagerScript: solving stores buildIndex - 1 as level_progress only when higher,
     // unlocks the achievements of "71a" and "83a", and after the last level loads "1a".
     [Theory]

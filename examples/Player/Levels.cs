@@ -20,7 +20,8 @@ public static partial class Levels
     // The camera looks down 30 degrees along the x = z diagonal, so the -x, -z and +y walls face it.
     static readonly Quaternion CamRot = Quaternion.Euler(30f, 45f, 0f);
     static readonly Vector3 ScreenRight = CamRot * Vector3.right, ScreenUp = CamRot * Vector3.up;
-    static readonly PostProcessingProfile Profile = new PostProcessingProfile();
+    // The levels' profile asset, with bloom on; a run loads it fresh (Scenes.Register).
+    internal static PostProcessingProfile Profile;
     static GameManagerScript manager;
     static Transform puzzle;
     static FingerTutorial finger;
@@ -202,7 +203,9 @@ public static partial class Levels
         for (int i = 0; i < 2; i++) Sprite(Obj("InnePillarSprite", pillarSprites.transform)).AddComponent<InnePillarSprite>();
 
         GameObject quality = Obj("QualityManager");
-        Add<QualityManager>(quality);
+        QualityManager qualityManager = Add<QualityManager>(quality);
+        qualityManager.ppProfile = Profile;
+        qualityManager.isHighQuality = true;
         GameObject sun = Obj("DirectionalLight", quality.transform);
         sun.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
         sun.AddComponent<Light>().intensity = 1f;

@@ -15,6 +15,8 @@ public static class Scenes
 
     public static void Register()
     {
+        Levels.Profile = new PostProcessingProfile();
+        Levels.Profile.bloom.enabled = true;
         EngineHost.RegisterScene(Bootstrap, BuildBootstrap);
         EngineHost.RegisterScene(Logo, BuildLogo);
         foreach (string level in Levels.Names)

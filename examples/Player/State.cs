@@ -50,6 +50,13 @@ public static class State
         Camera cam = Camera.main;
         BloomControl bloom = cam != null ? cam.GetComponent<BloomControl>() : null;
         if (cam != null) o.WriteLine("camera size " + F(cam.orthographicSize, "F2") + (bloom != null && bloom.profile != null ? " bloom " + F(bloom.profile.bloom.settings.bloom.intensity, "F2") : ""));
+        QualityManager quality = QualityManager.Get();
+        if (quality != null)
+        {
+            Light main = Object.FindObjectOfType<DirectionalLightMain>().GetComponent<Light>();
+            o.WriteLine("battery saver " + (quality.isHighQuality ? "off" : "on") + " bloom " + (quality.ppProfile.bloom.enabled ? "on" : "off")
+                + " lights on: " + string.Join(", ", Object.FindObjectsOfType<Light>().Where(l => l.enabled).Select(l => l.name)) + " main light " + F(main.intensity, "F2"));
+        }
         LogoSceneScript logo = Object.FindObjectOfType<LogoSceneScript>();
         HamsterLogoAnimationScript hamster = HamsterLogoAnimationScript.Get();
         ElmeToLogoAnimator elme = ElmeToLogoAnimator.Get();

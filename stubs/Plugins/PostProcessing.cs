@@ -1,4 +1,4 @@
-// Stand-in for Unity's Post-Processing Stack v1 profile: only the bloom settings (intensity) the game reads and writes; nothing is drawn.
+// Stand-in for Unity's Post-Processing Stack v1 profile: only the bloom switch and settings (intensity) the game reads and writes; nothing is drawn.
 using System;
 
 namespace UnityEngine.PostProcessing
@@ -26,6 +26,9 @@ namespace UnityEngine.PostProcessing
         }
 
         Settings m_Settings = Settings.defaultSettings;
+
+        // Off until the profile turns it on, as a new profile's effects are.
+        public bool enabled { get; set; }
 
         public Settings settings { get { return m_Settings; } set { m_Settings = value; } }
     }
