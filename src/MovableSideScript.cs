@@ -3,7 +3,8 @@ using DG.Tweening;
 
 /// <summary>
 /// On a side of a movable cube: a press on the side slides the whole cube along the axis the side
-/// faces, following the pointer, and the release snaps it to a whole unit.
+/// faces, following the pointer up to the last whole unit before another cube, and the release
+/// snaps it to a whole unit.
 /// </summary>
 public class MovableSideScript : MonoBehaviour {
 	KostkaScript kostka;
@@ -13,6 +14,9 @@ public class MovableSideScript : MonoBehaviour {
 	bool isSliding;
 	bool isSnapping;
 	bool hasMoved;
+	// Whole units the cube may slide along +axis and along -axis before another cube.
+	float freeForward;
+	float freeBack;
 
 	// Called by SideScript with the side's facing direction, not by the engine.
 	public void OnMouseDown(EDirection facingDirection) {
@@ -27,6 +31,8 @@ public class MovableSideScript : MonoBehaviour {
 			default: return;
 		}
 		startPosition = kostka.transform.position;
+		freeForward = FreeUnits(axis);
+		freeBack = FreeUnits(-axis);
 		touchDownPosition = Input.mousePosition;
 		hasMoved = false;
 		isSliding = true;
@@ -42,6 +48,9 @@ public class MovableSideScript : MonoBehaviour {
 		}
 		float units = UnitsAlongAxis();
 		kostka.transform.position = startPosition + axis * units;
+		if(units != 0f) {
+			kostka.GetComponentInChildren<MoveTrails>().LeadAlong(axis * Mathf.Sign(units));
+		}
 		// Once the cube leaves its place, its pair connections break and its sign pillar clashes
 		// are cleared, as a rotation does after its first 30 degrees.
 		if(!hasMoved && Mathf.Abs(units) >= 0.25f) {
@@ -51,7 +60,20 @@ public class MovableSideScript : MonoBehaviour {
 		}
 	}
 
-	// Pointer travel since the press, projected on the screen image of the axis, in world units.
+	// Whole units from the start to the last place before another cube's inner cube along direction.
+	float FreeUnits(Vector3 direction) {
+		float free = 100f;
+		RaycastHit[] hits = Physics.RaycastAll(startPosition, direction, 100f);
+		for(int i = 0; i < hits.Length; i++) {
+			if(hits[i].transform.CompareTag("KostkaInnerCube") && hits[i].transform.parent != kostka.transform) {
+				free = Mathf.Min(free, Mathf.Floor(hits[i].distance));
+			}
+		}
+		return free;
+	}
+
+	// Pointer travel since the press, projected on the screen image of the axis, in world units,
+	// kept within the free units.
 	float UnitsAlongAxis() {
 		Vector3 from = Camera.main.WorldToScreenPoint(startPosition);
 		Vector3 to = Camera.main.WorldToScreenPoint(startPosition + axis);
@@ -61,7 +83,7 @@ public class MovableSideScript : MonoBehaviour {
 		if(lengthSquared == 0f) {
 			return 0f;
 		}
-		return ((Input.mousePosition.x - touchDownPosition.x) * ax + (Input.mousePosition.y - touchDownPosition.y) * ay) / lengthSquared;
+		return Mathf.Clamp(((Input.mousePosition.x - touchDownPosition.x) * ax + (Input.mousePosition.y - touchDownPosition.y) * ay) / lengthSquared, -freeBack, freeForward);
 	}
 
 	public void OnMouseUp() {

@@ -191,15 +191,18 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_DragOnMovableCubeSide_SlidesItByWholeUnit()
+    public void J16_DragOnMovableCubeSide_SlidesItByWholeUnitUntilAnotherCube()
     {
         Play p = new Play(5);
         p.Do("wait 3");
         KostkaScript cube = Object.FindObjectsOfType<KostkaScript>().First(k => k.isMovable);
         Vector3 start = cube.transform.position;
-        p.Do("drag 672 429 772 479 20;wait 1");
-        Vector3 moved = cube.transform.position - start;
-        Assert.Equal(1f, moved.magnitude, 3);
+        // Down onto the base below is blocked; along -z it slides off the base and its trails end.
+        p.Do("drag 640 484 640 380 20;wait 1");
+        Assert.Equal(start, cube.transform.position);
+        string s = p.Do("drag 672 429 772 479 20;wait 1;state");
+        Assert.Equal(1f, (cube.transform.position - start).magnitude, 3);
+        Assert.Contains("trails on: 0 of 2", s);
     }
 
     [Fact]

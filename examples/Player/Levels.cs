@@ -148,7 +148,7 @@ public static partial class Levels
             corner.AddComponent<TrailCornerRender>();
             foreach (bool front in new[] { true, false })
             {
-                // Small triggers, front one ahead along +z: they fit in the gap between two sides.
+                // Small triggers, front one ahead along +z until a slide leads it: they fit in the gap between two sides.
                 GameObject col = Obj(front ? "FrontCollider" : "BackCollider", corner.transform, corner.transform.position + Vector3.forward * (front ? 0.03f : -0.03f));
                 SphereCollider sc = col.AddComponent<SphereCollider>();
                 sc.radius = 0.015f;
