@@ -57,7 +57,7 @@ public class ArrowsHelperGroup : MonoBehaviour {
 
     SideScript LookForSideInDirection(Vector3 dir, SideScript originalClickedSideIn)
     {
-        if(originalClickedSideIn)
+        if(!originalClickedSideIn)
         {
             return null;
         }
@@ -72,7 +72,7 @@ public class ArrowsHelperGroup : MonoBehaviour {
                 SideScript[] sips = rchits[i].transform.parent.GetComponentsInChildren<SideScript>();
                 for (int s = 0; s < sips.Length; s++)
                 {
-                    if (sips[s].GetFacingDirection().Equals(originalClickedSide.GetFacingDirection()))
+                    if (sips[s].GetFacingDirection().Equals(originalClickedSideIn.GetFacingDirection()))
                     {
                         result = sips[s];
                         break;

@@ -152,7 +152,7 @@ public class AssetsHolder : MonoBehaviour {
             BinaryFormatter bf = new BinaryFormatter();
             // The binder must be set before Deserialize so that unexpected types are rejected.
             bf.Binder = new LightsDataBinder();
-            FileStream file = File.Open(Application.dataPath + "/Resources/LightsData/data_set_" + colorSet.ToString(), FileMode.Open);
+            using FileStream file = File.Open(Application.dataPath + "/Resources/LightsData/data_set_" + colorSet.ToString(), FileMode.Open);
             LightsData data = (LightsData)bf.Deserialize(file);
             file.Close();
 

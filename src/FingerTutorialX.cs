@@ -49,6 +49,7 @@ public class FingerTutorialX : MonoBehaviour
         AnimateClickTouch();
 
         cooldown = true;
+        StopAllCoroutines();
         StartCoroutine(CooldownAfterCloseOfRevertIcon());
 
     }
@@ -59,6 +60,10 @@ public class FingerTutorialX : MonoBehaviour
 
         if (isDisabled)
         {
+            // The hint's tweens sit in its sequence, which DOKill on the targets does not reach.
+            if (seq != null)
+                seq.Kill();
+            isAnimating = false;
             transform.DOKill();
             spriteRenderer.DOKill();
             spriteRenderer.DOFade(0f, 0.2f);
@@ -73,6 +78,9 @@ public class FingerTutorialX : MonoBehaviour
 
         if (isDisabled)
         {
+            if (seq != null)
+                seq.Kill();
+            isAnimating = false;
             transform.DOKill();
             spriteRenderer.DOKill();
             spriteRenderer.DOFade(0f, 0.2f);
@@ -82,6 +90,7 @@ public class FingerTutorialX : MonoBehaviour
         if (!isDisabled)
         {
             cooldown = true;
+            StopAllCoroutines();
             StartCoroutine(CooldownAfterCloseOfRevertIcon());
         }
 
@@ -95,6 +104,7 @@ public class FingerTutorialX : MonoBehaviour
     
     bool isAnimating;
     bool cooldown;
+    Sequence seq;
 
     public void AnimateClickTouch()
     {
@@ -107,7 +117,7 @@ public class FingerTutorialX : MonoBehaviour
 
         isAnimating = true;
 
-        Sequence seq = DOTween.Sequence();
+        seq = DOTween.Sequence();
         seq.Append(spriteRenderer.DOFade(1f, 0.15f).SetEase(Ease.InSine));
         seq.Append(transform.DOLocalRotate(new Vector3(50f, 45, 0), 0.3f));
         seq.Append(transform.DOLocalRotate(new Vector3(26.671f, 45, 0), 0.5f));
@@ -125,6 +135,7 @@ public class FingerTutorialX : MonoBehaviour
 
     void CooldownOff()
     {
+        StopAllCoroutines();
         StartCoroutine(CooldownAfterCloseOfRevertIcon());
         isAnimating = false;
     }

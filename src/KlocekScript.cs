@@ -150,7 +150,7 @@ public class KlocekScript : MonoBehaviour {
 		// Ignores the call while a lift, revert or parent move is in flight, or when the parent
 		// already has the requested lift state. forceLift skips only that last check, so a forced
 		// call can still re-run the lift animation for the same state.
-		if(isLifting || isReverting || nadKlocek.IsMovingToSide() || (nadKlocek.IsLifted() == state && forceLift == false)){
+		if(isLifting || isReverting || (nadKlocek != null && (nadKlocek.IsMovingToSide() || (nadKlocek.IsLifted() == state && forceLift == false)))){
 			return;
 		}
 		isSelected = state;

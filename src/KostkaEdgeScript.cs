@@ -75,7 +75,7 @@ public class KostkaEdgeScript : MonoBehaviour, IKlocekMaterial {
 	}
 
 	public void CallChangeMeshToInvisibleInEditor() {
-		GetComponent<MeshRenderer>().gameObject.SetActive(false);
+		GetComponent<MeshRenderer>().enabled = false;
 	}
 
 	public void CallChangeMeshToRoundedInEditor() {

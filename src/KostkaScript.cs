@@ -244,7 +244,7 @@ public class KostkaScript : MonoBehaviour, IAnimable
 
 		if(GetParentKostka() != null && !isSuperParent)
 		{
-			directionToSuperParent = new Vector3(MathHelper.Round(rotateTrans.transform.position.x, 1), 0, MathHelper.Round(rotateTrans.transform.position.z, 1)) - new Vector3(MathHelper.Round(transform.position.x, 1), 0, MathHelper.Round(transform.position.z, 1));
+			directionToSuperParent = new Vector3(MathHelper.Round(rotateTrans.transform.position.x, 1), MathHelper.Round(rotateTrans.transform.position.y, 1), MathHelper.Round(rotateTrans.transform.position.z, 1)) - new Vector3(MathHelper.Round(transform.position.x, 1), MathHelper.Round(transform.position.y, 1), MathHelper.Round(transform.position.z, 1));
 			Vector3 t1 = MathHelper.RoundVector(directionToSuperParent, 1);
 			t1 = MathHelper.RoundVector(t1, 1);
 			if(Mathf.RoundToInt(t1.x).Equals(-Mathf.RoundToInt(t1.z)))
@@ -896,9 +896,9 @@ public class KostkaScript : MonoBehaviour, IAnimable
 
 			if(justSnap)
 			{
-				// justSnap replaces the angle with 2 degrees in the drag's sign. If angleUnclamped
-				// is 0 this produces NaN.
-				float sign = Mathf.Abs(angleUnclamped) / angleUnclamped;
+				// justSnap replaces the angle with 2 degrees in the drag's sign, taken from
+				// changeAngleSign so it holds when the pointer is back at the first touch.
+				float sign = Mathf.Sign(changeAngleSign);
 				angle = 2f*sign;
 				angleUnclamped = 2f*sign;
 			}

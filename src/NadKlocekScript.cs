@@ -433,7 +433,7 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 			// The clicked klocek checks its own position (zero offset), while the others check
 			// their shifted positions. A single failure stops the loop.
 			if(currentClickedKlocek != null && 
-				klocki[i].transform.GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
+				klocki[i].GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
 			{
 				allSidesVisible = klocki[i].CheckIsSideVisible(Vector3.zero);
 				if(allSidesVisible == false)
@@ -461,7 +461,7 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 			for(int i=0;i<klocki.Length;i++)
 			{
 				if(currentClickedKlocek != null && 
-					klocki[i].transform.GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
+					klocki[i].GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
 				{
 					SideScript pot = klocki[i].GetSideToMoveCandidate(Vector3.zero);
 					//check for duplicate embedded sides!
@@ -501,7 +501,7 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 				for(int i=0;i<klocki.Length;i++)
 				{
 					if(currentClickedKlocek != null && 
-						klocki[i].transform.GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
+						klocki[i].GetInstanceID().Equals(currentClickedKlocek.GetInstanceID()))
 					{
 						klocki[i].ClickUp(Vector3.zero, true);
 					}

@@ -46,7 +46,7 @@ public class NewHUDFPS : MonoBehaviour
         timeleft -= Time.deltaTime;
         // timeScale/deltaTime is an instantaneous FPS figure that scales with the game speed. It
         // is zero while the game is paused.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

@@ -96,11 +96,10 @@ public class PairConnectorScript : MonoBehaviour
         {
             if (connectionBarOuterShell != null)
             {
-                connectionBarOuterShell.DOKill();
-
                 if (!isKillingOuterShell)
                 {
                     isKillingOuterShell = true;
+                    connectionBarOuterShell.DOKill();
                     AnimateDestroyConnectionBar(connectionBarOuterShell.transform);
                     isConnectedOuter = false;
                 }
@@ -108,11 +107,10 @@ public class PairConnectorScript : MonoBehaviour
 
             if (connectionBarCornerShell != null)
             {
-                connectionBarCornerShell.DOKill();
-
                 if (!isKillingCornerShell)
                 {
                     isKillingCornerShell = true;
+                    connectionBarCornerShell.DOKill();
                     AnimateDestroyConnectionBar(connectionBarCornerShell.transform, true);
                     isConnectedCorner = false;
                 }
@@ -287,10 +285,18 @@ public class PairConnectorScript : MonoBehaviour
                 connectorToCheck = connectorHelper;
             }
 
+            if (connectorToCheck != null && !sucess)
+            {
+                if (connectorToCheck.transform.GetInstanceID().Equals(originalConnector.transform.GetInstanceID()))
+                {
+                    sucess = true;
+                }
+            }
+
             RaycastHit[] hitsCornerForward = Physics.RaycastAll(transform.position + transform.up * 0.75f, transform.forward, 1.0f);
             RaycastHit[] hitsCornerBack = Physics.RaycastAll(transform.position + transform.up * 0.75f, -transform.forward, 1.0f);
 
-            connectorHelper = CheckBackHitsForConnection(hitsCornerForward, transform.up, true);
+            connectorHelper = CheckBackHitsForConnection(hitsCornerForward, transform.up, true, true);
             if (connectorHelper != null)
             {
                 connectorToCheck = connectorHelper;
@@ -496,21 +502,24 @@ public class PairConnectorScript : MonoBehaviour
             inCorrectDirection = true;
         }
 
-        // An existing bar on the matched side is kept, avoiding a duplicate.
+        // An existing bar on the matched side is kept, avoiding a duplicate; one still retracting
+        // finishes at once and is replaced. The other side's bar keeps its tween.
+        if (inCorrectDirection && connectionBarOuterShell != null && !isKillingOuterShell)
+            return;
+
+        if (inCorrectDirectionCorner && connectionBarCornerShell != null && !isKillingCornerShell)
+            return;
+
         if (inCorrectDirection && connectionBarOuterShell != null)
-            return;
-
-        if (inCorrectDirectionCorner && connectionBarCornerShell != null)
-            return;
-
-        if (connectionBarOuterShell != null)
         {
-            connectionBarOuterShell.DOKill();
+            connectionBarOuterShell.DOKill(true);
+            isKillingOuterShell = false;
         }
 
-        if (connectionBarCornerShell != null)
+        if (inCorrectDirectionCorner && connectionBarCornerShell != null)
         {
-            connectionBarCornerShell.DOKill();
+            connectionBarCornerShell.DOKill(true);
+            isKillingCornerShell = false;
         }
 
         // A direction matching neither side still spawns a bar left at prefab rotation and stored
@@ -554,6 +563,7 @@ public class PairConnectorScript : MonoBehaviour
         // A disabled collider always disconnects without any raycast.
         if (!collider.enabled)
         {
+            isConnected = false;
             SetConnected(false);
             return;
         }

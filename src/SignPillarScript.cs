@@ -216,6 +216,7 @@ public class SignPillarScript : MonoBehaviour
 
     public void CheckCollisionOnRotatingKostka()
     {
+        isMovingSide = false;
         var hits = Physics.RaycastAll(transform.position + transform.right * 0.25f, -transform.right, 0.5f);
         Debug.DrawRay(transform.position + transform.right * 0.25f, -transform.right, Color.black, 1);
         var wasAnyNotCompatible = false;
@@ -720,8 +721,7 @@ public class SignPillarScript : MonoBehaviour
             sequence.Append(transform.DOScale(transform.localScale * 1.4f, 0.15f).SetEase(Ease.InQuad));
             sequence.Append(transform
                 .DOLocalRotate(
-                    new Vector3(transform.localEulerAngles.x + 90f, transform.localEulerAngles.y,
-                        transform.localEulerAngles.z), 0.2f, RotateMode.LocalAxisAdd).SetEase(Ease.InQuad));
+                    new Vector3(90f, 0f, 0f), 0.2f, RotateMode.LocalAxisAdd).SetEase(Ease.InQuad));
         }
         else if (isSphere)
         {
@@ -732,8 +732,7 @@ public class SignPillarScript : MonoBehaviour
             sequence.Append(transform.DOScale(transform.localScale * 1.4f, 0.15f).SetEase(Ease.InQuad));
             sequence.Append(transform
                 .DOLocalRotate(
-                    new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y,
-                        transform.localEulerAngles.z + 90f), 0.2f, RotateMode.LocalAxisAdd).SetEase(Ease.InQuad));
+                    new Vector3(0f, 0f, 90f), 0.2f, RotateMode.LocalAxisAdd).SetEase(Ease.InQuad));
 
             // Only triangles start the paired sign's animation here, passing false so the partner
             // does not start this one again.
@@ -748,8 +747,7 @@ public class SignPillarScript : MonoBehaviour
 
     private void AnimatePairingBack()
     {
-        // LocalAxisAdd adds originalRotation to the current rotation rather than setting it.
-        transform.DOLocalRotate(originalRotation, 0.3f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuad);
+        transform.DOLocalRotate(originalRotation, 0.3f).SetEase(Ease.OutQuad);
         transform.DOScale(originalScale, 0.3f).SetEase(Ease.OutQuad).OnComplete(DisableRenderer);
     }
 

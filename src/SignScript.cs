@@ -69,9 +69,8 @@ public class SignScript : MonoBehaviour
 
     public void KillLoop() {
         if (loopTween != null) {
-            // Killing with completion would fire OnComplete, which is LoopBeam, so the loop
-            // restarts immediately after this call.
-            loopTween.Kill(true);
+            // Killed without completion, so OnComplete (LoopBeam) does not restart the loop.
+            loopTween.Kill();
             loopTween = null;
         }
     }

@@ -28,7 +28,7 @@ public class csShowAllEffect : MonoBehaviour {
         {
             if (i <= 0)
             {
-                i = 99;
+                i = Effect.Length - 1;
             }
             else
             {
@@ -54,7 +54,7 @@ public class csShowAllEffect : MonoBehaviour {
         }
         if (Input.GetKeyDown(KeyCode.X))
         {
-            if (i < 99)
+            if (i < Effect.Length - 1)
             {
                 i++;
             }

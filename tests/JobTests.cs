@@ -54,6 +54,12 @@ public class JobTests
         Assert.Contains("side 0 Side facing Z_BACK", s);
         Assert.Contains("side 16 Side facing BEHIND", s);
         Assert.Contains("ROTATE", s);
+        // A slow drag released back on its first touch point still snaps a quarter turn its way.
+        p = new Play(2);
+        p.Do("wait 3;move 672 273;down;frames 1");
+        for (int x = 673; x <= 740; x++) p.Do("move " + x + " 273;frames 1");
+        for (int x = 739; x >= 672; x--) p.Do("move " + x + " 273;frames 1");
+        Assert.Contains("cube 0 Kostka rotation (0.0, 270.0, 0.0)", p.Do("up;wait 1;state"));
     }
 
     [Fact]
@@ -188,6 +194,10 @@ public class JobTests
         Play p = new Play(6);
         Assert.Contains("finger FingerTutorial alpha 0.00", p.Do("wait 3;state"));
         Assert.DoesNotContain("finger FingerTutorial alpha 0.00", p.Do("wait 4.8;state"));
+        // FingerTutorialX's hint, started by the revert button, stays hidden once the button hides.
+        p = new Play(6);
+        p.Do("wait 3;drag 1045 495 640 534 20;wait 1;click 640 534;wait 0.3;click 200 650");
+        Assert.Contains("finger FingerTutorialX alpha 0.00", p.Do("wait 0.5;state"));
     }
 
     [Fact]
@@ -238,6 +248,12 @@ public class JobTests
         Assert.Contains("EffectName: 100:PoisonTornado", p.Do("key Z;wait 1;state"));
         Assert.Contains("EffectName: 1:FireBall", p.Do("key X;wait 1;state"));
         Assert.Single(Object.FindObjectsOfType<csDestroyEffect>());
+        // With fewer than 100 effects set up, Z and X wrap round the ones there are.
+        csShowAllEffect demo = Play.Find<csShowAllEffect>();
+        demo.Effect = demo.Effect.Take(3).ToArray();
+        demo.EffectNames = demo.EffectNames.Take(3).ToArray();
+        Assert.Contains("EffectName: 3:", p.Do("key Z;wait 1;state"));
+        Assert.Contains("EffectName: 1:FireBall", p.Do("key X;wait 1;state"));
     }
 
     [Fact]
@@ -253,5 +269,11 @@ public class JobTests
         Play.Find<AssetsHolder>().LoadLightsData();
         Assert.Equal(0.3f, sun.intensity);
         Assert.Equal(Color.red, sun.color);
+        // The editor helper that hides an edge's mesh leaves the edge and its collider active.
+        new Play(4).Do("wait 1");
+        KostkaEdgeScript edge = Play.Find<KostkaEdgeScript>();
+        edge.CallChangeMeshToInvisibleInEditor();
+        Assert.False(edge.GetComponent<MeshRenderer>().enabled);
+        Assert.True(edge.gameObject.activeInHierarchy);
     }
 }
