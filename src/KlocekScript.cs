@@ -434,12 +434,12 @@ public class KlocekScript : MonoBehaviour {
 					// Axes are rounded to one decimal so small float drift still matches. A face
 					// fits only when its right axis is exactly opposite the piece's forward axis,
 					// for example (0,0,1) against (0,0,-1).
-					Vector3 vec = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
-					Vector3 vec2 = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
+					Vector3 sideRight = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
+					Vector3 klocekForward = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
 					// Pillars look at every hit, not just nearer ones. They take the farthest face
 					// that fits unless a visible nearer face updates closest.
 					if(hits[i].distance < closest || IsPillar()){
-						if(vec == vec2 * -1){
+						if(sideRight == klocekForward * -1){
 							bool canBePushed = true;
 							// On a cube that has a single face and does not move, a pillar can
 							// only go to a face that holds a pillar of the same type.
@@ -458,7 +458,7 @@ public class KlocekScript : MonoBehaviour {
 							if(targetScr != null){
 								if(targetScr.IsVisibleForPillarOnRotationCube() || (targetScr.GetKostkaParent().IsOneSide() && 
 								                                                    scr.GetKostkaParent().isMovable == false)){
-									if(vec == vec2 * -1){
+									if(sideRight == klocekForward * -1){
 										closest = hits[i].distance;
 									}
 								}
@@ -593,16 +593,16 @@ public class KlocekScript : MonoBehaviour {
 		target += sideIn.transform.right * 0.125f;
 
 		for (int i = 0; i < connectorEdges.Length; i++) {
-			Vector3 originalPosition = connectorEdges[i].transform.localPosition;
+			Vector3 edgeLocalPosition = connectorEdges[i].transform.localPosition;
 			Sequence mq = DOTween.Sequence();
 			// Both branches build the same out-and-back tween: 0.25 units out over 0.2 s, then
 			// home over 0.4 s.
 			if(nadKlocek.IsLifted() == false){
 				mq.Append(connectorEdges[i].transform.DOLocalMove(connectorEdges[i].transform.parent.InverseTransformPoint(connectorEdges[i].transform.position - connectorEdges[i].transform.right * 0.25f),0.2f));
-				mq.Append(connectorEdges[i].transform.DOLocalMove(originalPosition,0.4f));
+				mq.Append(connectorEdges[i].transform.DOLocalMove(edgeLocalPosition,0.4f));
 			}else{
 				mq.Append(connectorEdges[i].transform.DOLocalMove(connectorEdges[i].transform.parent.InverseTransformPoint(connectorEdges[i].transform.position - connectorEdges[i].transform.right * 0.25f),0.2f));
-				mq.Append(connectorEdges[i].transform.DOLocalMove(originalPosition,0.4f));
+				mq.Append(connectorEdges[i].transform.DOLocalMove(edgeLocalPosition,0.4f));
 			}
 		}
 		for(int i = 0 ; i < meshConnectorsFirst.Length; i++){
@@ -813,10 +813,10 @@ public class KlocekScript : MonoBehaviour {
 			if (hits[i].transform.CompareTag("SideTargetCollider")) {
 				SideScript scr = hits[i].transform.parent.GetComponent<SideScript>();
 				if (scr != null) {
-					Vector3 vec = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
-					Vector3 vec2 = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
+					Vector3 sideRight = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
+					Vector3 klocekForward = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
 					if(hits[i].distance < closest || IsPillar()){
-						if(vec == vec2 * -1){
+						if(sideRight == klocekForward * -1){
 							bool canBePushed = true;
 							if (IsPillar() && scr.GetKostkaParent().IsOneSide() && scr.GetKostkaParent().isMovable == false) {
 								canBePushed = false;
@@ -833,7 +833,7 @@ public class KlocekScript : MonoBehaviour {
 							if(targetScr != null){
 								if(targetScr.IsVisibleForPillarOnRotationCube() || (targetScr.GetKostkaParent().IsOneSide() && 
 								                                                    scr.GetKostkaParent().isMovable == false)){
-									if(vec == vec2 * -1){
+									if(sideRight == klocekForward * -1){
 										closest = hits[i].distance;
 									}
 								}
@@ -892,10 +892,10 @@ public class KlocekScript : MonoBehaviour {
 			if (hits[i].transform.CompareTag("SideTargetCollider")) {
 				SideScript scr = hits[i].transform.parent.GetComponent<SideScript>();
 				if (scr != null) {
-					Vector3 vec = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
-					Vector3 vec2 = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
+					Vector3 sideRight = new Vector3(MathHelper.Round(scr.transform.right.x,1), MathHelper.Round(scr.transform.right.y,1),MathHelper.Round(scr.transform.right.z,1));
+					Vector3 klocekForward = new Vector3(MathHelper.Round(transform.forward.x,1), MathHelper.Round(transform.forward.y,1), MathHelper.Round(transform.forward.z,1));
 					if(hits[i].distance < closest || IsPillar()){
-						if(vec == vec2 * -1){
+						if(sideRight == klocekForward * -1){
 							bool canBePushed = true;
 							if (IsPillar() && scr.GetKostkaParent().IsOneSide() && scr.GetKostkaParent().isMovable == false) {
 								canBePushed = false;
@@ -912,7 +912,7 @@ public class KlocekScript : MonoBehaviour {
 							if(targetScr != null){
 								if(targetScr.IsVisibleForPillarOnRotationCube() || (targetScr.GetKostkaParent().IsOneSide() && 
 								                                                    scr.GetKostkaParent().isMovable == false)){
-									if(vec == vec2 * -1){
+									if(sideRight == klocekForward * -1){
 										closest = hits[i].distance;
 									}
 								}
@@ -961,7 +961,7 @@ public class KlocekScript : MonoBehaviour {
 				}
 				
 				if(nadKlocek != null){
-					Vector3 vector = Vector3.zero;
+					Vector3 snapPosition = Vector3.zero;
 					// The z depth is shortened in screen-to-world units: 5 from the starting area,
 					// 10 from a face, so the dragged piece sits nearer the camera.
 					float deltaForDrag = 5f;
@@ -973,23 +973,23 @@ public class KlocekScript : MonoBehaviour {
 							transformToMove.localScale = Vector3.one;
 						}
 					}
-					Vector3 size = Camera.main.WorldToScreenPoint(new Vector3(nadKlocek.transform.position.x, nadKlocek.transform.position.y, nadKlocek.transform.position.z));
+					Vector3 nadKlocekScreenPoint = Camera.main.WorldToScreenPoint(nadKlocek.transform.position);
 					Vector3 fingetSnapScreenPoint = Camera.main.WorldToScreenPoint(nadKlocek.GetFingetSnapTargetPosition());
-					Vector3 mousePoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, size.z);
-					float xDelta = mousePoint.x - size.x;
+					Vector3 mousePoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, nadKlocekScreenPoint.z);
+					float xDelta = mousePoint.x - nadKlocekScreenPoint.x;
 					float yDelta = mousePoint.y - fingetSnapScreenPoint.y;
 					// The vertical offset is forced to 0, so the piece snaps to the parent's
 					// screen height. fingetSnapScreenPoint is not used here.
 					yDelta = 0;
 
-					vector = Camera.main.ScreenToWorldPoint(new Vector3(size.x,size.y + yDelta, size.z - deltaForDrag));
+					snapPosition = Camera.main.ScreenToWorldPoint(new Vector3(nadKlocekScreenPoint.x,nadKlocekScreenPoint.y + yDelta, nadKlocekScreenPoint.z - deltaForDrag));
 
 
 					// diffY holds the world offset from the finger to the parent's centre. Update
 					// adds it every frame, so the grab point stays under the finger.
-					diffY = Camera.main.ScreenToWorldPoint(new Vector3(size.x,size.y + yDelta, size.z)) - Camera.main.ScreenToWorldPoint(mousePoint);
-					Debug.DrawLine(Camera.main.ScreenToWorldPoint(new Vector3(size.x,size.y + yDelta, size.z)),
-						Camera.main.ScreenToWorldPoint((mousePoint)), Color.red, 5f);
+					diffY = Camera.main.ScreenToWorldPoint(new Vector3(nadKlocekScreenPoint.x,nadKlocekScreenPoint.y + yDelta, nadKlocekScreenPoint.z)) - Camera.main.ScreenToWorldPoint(mousePoint);
+					Debug.DrawLine(Camera.main.ScreenToWorldPoint(new Vector3(nadKlocekScreenPoint.x,nadKlocekScreenPoint.y + yDelta, nadKlocekScreenPoint.z)),
+						Camera.main.ScreenToWorldPoint(mousePoint), Color.red, 5f);
 					
 					if(nadKlocek != null){
 						if(nadKlocek.IsSmaller()){
@@ -1008,7 +1008,7 @@ public class KlocekScript : MonoBehaviour {
 						}
 					}
 			
-					transformToMove.DOMove(vector,0.07f).OnComplete(OnSnapToFingerComplete);
+					transformToMove.DOMove(snapPosition,0.07f).OnComplete(OnSnapToFingerComplete);
 
 				}else{
 					isSnappingToFinger = true;

@@ -223,9 +223,9 @@ public class KostkaScript : MonoBehaviour, IAnimable
 			// x equals -z the cube lies on the diagonal and counts as neither behind nor below.
 			directionToSuperParent = new Vector3(MathHelper.Round(rotateTrans.transform.position.x, 1), 0, MathHelper.Round(rotateTrans.transform.position.z, 1)) - new Vector3(MathHelper.Round(transform.position.x, 1), 0, MathHelper.Round(transform.position.z, 1)) ;
 
-			Vector3 t1 = MathHelper.RoundVector(directionToSuperParent, 1);
-			t1 = MathHelper.RoundVector(t1, 1);
-			if(Mathf.RoundToInt(t1.x).Equals(-Mathf.RoundToInt(t1.z)))
+			Vector3 roundedDirection = MathHelper.RoundVector(directionToSuperParent, 1);
+			roundedDirection = MathHelper.RoundVector(roundedDirection, 1);
+			if(Mathf.RoundToInt(roundedDirection.x).Equals(-Mathf.RoundToInt(roundedDirection.z)))
 			{
 				isBehind = false;
 			}
@@ -245,9 +245,9 @@ public class KostkaScript : MonoBehaviour, IAnimable
 		if(GetParentKostka() != null && !isSuperParent)
 		{
 			directionToSuperParent = new Vector3(MathHelper.Round(rotateTrans.transform.position.x, 1), MathHelper.Round(rotateTrans.transform.position.y, 1), MathHelper.Round(rotateTrans.transform.position.z, 1)) - new Vector3(MathHelper.Round(transform.position.x, 1), MathHelper.Round(transform.position.y, 1), MathHelper.Round(transform.position.z, 1));
-			Vector3 t1 = MathHelper.RoundVector(directionToSuperParent, 1);
-			t1 = MathHelper.RoundVector(t1, 1);
-			if(Mathf.RoundToInt(t1.x).Equals(-Mathf.RoundToInt(t1.z)))
+			Vector3 roundedDirection = MathHelper.RoundVector(directionToSuperParent, 1);
+			roundedDirection = MathHelper.RoundVector(roundedDirection, 1);
+			if(Mathf.RoundToInt(roundedDirection.x).Equals(-Mathf.RoundToInt(roundedDirection.z)))
 			{
 				isBelow = false;
 			}
@@ -305,7 +305,7 @@ public class KostkaScript : MonoBehaviour, IAnimable
 
 		if(!isMovable)
 		{
-			MovableSideScript[] temp = transform.GetComponentsInChildren<MovableSideScript>();
+			MovableSideScript[] movableSides = transform.GetComponentsInChildren<MovableSideScript>();
 
 			MoveTrails trailsTemp = transform.GetComponentInChildren<MoveTrails>();
 
@@ -314,9 +314,9 @@ public class KostkaScript : MonoBehaviour, IAnimable
                 Destroy(trailsTemp.gameObject);
 			}
 
-			for (int i = 0; i < temp.Length; i++)
+			for (int i = 0; i < movableSides.Length; i++)
 			{
-                Destroy(temp[i]);
+                Destroy(movableSides[i]);
 			}
 		}
     }
@@ -547,9 +547,9 @@ public class KostkaScript : MonoBehaviour, IAnimable
 				nextPoint = MathHelper.RotatePointAroundPivot(nextPoint, transform.position, startingPosition);
 			}
 
-			Vector3 tempVector = nextPoint - lastPoint;
+			Vector3 chord = nextPoint - lastPoint;
 
-			RaycastHit[] hits = Physics.RaycastAll(lastPoint, tempVector, tempVector.magnitude);
+			RaycastHit[] hits = Physics.RaycastAll(lastPoint, chord, chord.magnitude);
 
 			int collidedAngle = -1;
 
@@ -575,11 +575,11 @@ public class KostkaScript : MonoBehaviour, IAnimable
 
 			if(i == collidedAngle)
 			{
-				Debug.DrawRay(lastPoint, tempVector, Color.red, 2);
+				Debug.DrawRay(lastPoint, chord, Color.red, 2);
 			}
 			else
 			{
-				Debug.DrawRay(lastPoint, tempVector, Color.green, 2);
+				Debug.DrawRay(lastPoint, chord, Color.green, 2);
 			}
 
 			if(collidedAngle != -1)
@@ -1252,7 +1252,7 @@ public class KostkaScript : MonoBehaviour, IAnimable
 			newParent.transform.DOKill(true);
 			// isSnapping is cleared only at the end of the frame, so a same-frame UpdateRotation
 			// still sees the snap as running.
-			StartCoroutine(DestroyNewParentCO());
+			StartCoroutine(ClearSnappingAtEndOfFrameCO());
 			
 
 			Destroy(newParent);
@@ -1263,7 +1263,7 @@ public class KostkaScript : MonoBehaviour, IAnimable
 		GameManagerScript.Get().UpdatePairConnections(transform);
 	}
 
-	private IEnumerator DestroyNewParentCO()
+	private IEnumerator ClearSnappingAtEndOfFrameCO()
 	{
 
 		yield return new WaitForEndOfFrame();
@@ -1273,18 +1273,14 @@ public class KostkaScript : MonoBehaviour, IAnimable
 
 	private float CalculateQuatAxis(float quatIn)
 	{
-		float temp;
-
-		temp = quatIn;
-
 		// Folds a delta past 90 degrees into its short complement, e.g. -270 becomes 90 and 300
 		// becomes 60.
-		if(Mathf.Abs(temp) > 90)
+		if(Mathf.Abs(quatIn) > 90)
 		{
-			temp = 360 - Mathf.Abs(temp);
+			quatIn = 360 - Mathf.Abs(quatIn);
 		}
 
-		return temp;
+		return quatIn;
 	}
 
 	private Vector3 EulerAnglesBetween(Quaternion from, Quaternion to)

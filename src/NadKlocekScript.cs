@@ -163,10 +163,10 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 
 		if(klockiMaterial != null)
 		{
-			MiniKlocekScript[] temps = GetComponentsInChildren<MiniKlocekScript>();
-			for(int j=0;j<temps.Length;j++)
+			MiniKlocekScript[] miniKloceks = GetComponentsInChildren<MiniKlocekScript>();
+			for(int j=0;j<miniKloceks.Length;j++)
 			{
-				temps[j].GetComponent<MeshRenderer>().sharedMaterial = klockiMaterial;
+				miniKloceks[j].GetComponent<MeshRenderer>().sharedMaterial = klockiMaterial;
 			}
 		}
 	}
@@ -190,7 +190,7 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 		}
 		
 		FingerSnapTargetScript fingerSnapTarget = this.transform.GetComponentInChildren<FingerSnapTargetScript>();
-		fingerSnapTarget.transform.localPosition = new Vector3(0f,0,0);
+		fingerSnapTarget.transform.localPosition = Vector3.zero;
 	}
 
 	public void ToggleScale()
@@ -355,17 +355,17 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 						if(side.IsVisible() || (klocki[i].IsPillar() && side.GetKostkaParent().IsOneSide()))
 						{
 							//if sides are opposite...
-							Vector3 foo = new Vector3(
+							Vector3 sideRight = new Vector3(
 								MathHelper.Round(side.transform.right.x,1),
 								MathHelper.Round(side.transform.right.y,1),
 								MathHelper.Round(side.transform.right.z,1));
 							
-							Vector3 fingerF = new Vector3(
+							Vector3 klocekForward = new Vector3(
 								MathHelper.Round(klocki[i].transform.forward.x,1),
 								MathHelper.Round(klocki[i].transform.forward.y,1),
 								MathHelper.Round(klocki[i].transform.forward.z,1));
 							
-							if(foo == fingerF * -1)
+							if(sideRight == klocekForward * -1)
 							{
 								bool allowProceed = true;
 								
@@ -482,17 +482,17 @@ public class NadKlocekScript : MonoBehaviour,IAnimable {
 				}
 			}
 
-			foreach(KeyValuePair<SideScript,KlocekScript> kek in potentialSidesToEnter)
+			foreach(KeyValuePair<SideScript,KlocekScript> candidate in potentialSidesToEnter)
 			{
 				if(oneOfKlockiPrepereToRevert == false)
 				{
 					// Every candidate is still checked even after one has returned true, so
 					// ShouldRevert can act on each klocek.
-					oneOfKlockiPrepereToRevert = kek.Value.ShouldRevert(kek.Key);
+					oneOfKlockiPrepereToRevert = candidate.Value.ShouldRevert(candidate.Key);
 				}
 				else //the result is already true, the remaining klocki are still checked without changing it
 				{
-					kek.Value.ShouldRevert(kek.Key);			
+					candidate.Value.ShouldRevert(candidate.Key);			
 				}
 			}
 			
