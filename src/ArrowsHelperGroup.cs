@@ -69,12 +69,12 @@ public class ArrowsHelperGroup : MonoBehaviour {
         {
             if (rchits[i].transform.CompareTag("KostkaInnerCube"))
             {
-                SideScript[] sips = rchits[i].transform.parent.GetComponentsInChildren<SideScript>();
-                for (int s = 0; s < sips.Length; s++)
+                SideScript[] sides = rchits[i].transform.parent.GetComponentsInChildren<SideScript>();
+                for (int s = 0; s < sides.Length; s++)
                 {
-                    if (sips[s].GetFacingDirection().Equals(originalClickedSideIn.GetFacingDirection()))
+                    if (sides[s].GetFacingDirection().Equals(originalClickedSideIn.GetFacingDirection()))
                     {
-                        result = sips[s];
+                        result = sides[s];
                         break;
                     }
                 }

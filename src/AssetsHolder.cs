@@ -236,10 +236,10 @@ public class AssetsHolder : MonoBehaviour {
 
         if (levelKlockiMaterial != null)
         {
-            KostkaCornerScript[] edgePrefabs = GameObject.FindObjectsOfType<KostkaCornerScript>();
-            for (int e = 0; e < edgePrefabs.Length; e++)
+            KostkaCornerScript[] cornerPrefabs = GameObject.FindObjectsOfType<KostkaCornerScript>();
+            for (int e = 0; e < cornerPrefabs.Length; e++)
             {
-                edgePrefabs[e].transform.GetComponent<MeshRenderer>().sharedMaterial = levelKlockiMaterial;
+                cornerPrefabs[e].transform.GetComponent<MeshRenderer>().sharedMaterial = levelKlockiMaterial;
             }
         }
 

@@ -82,7 +82,7 @@ public class GameManagerScript : MonoBehaviour
 
         float camScaleDelay = 0.5f;
 
-        Camera.main.DOOrthoSize(Camera.main.orthographicSize * (0.9f), 0.6f + outDelay)
+        Camera.main.DOOrthoSize(Camera.main.orthographicSize * 0.9f, 0.6f + outDelay)
             .SetEase(Ease.InCirc);
         Camera.main.GetComponent<BloomControl>().BloomLevelOut();
 
@@ -232,12 +232,12 @@ public class GameManagerScript : MonoBehaviour
         // again, so the list can hold duplicates.
         for (int i = 0; i < sideScripts.Length; i++)
         {
-            SignPillarScript[] temp = sideScripts[i].transform.parent.
+            SignPillarScript[] sidePillars = sideScripts[i].transform.parent.
                 parent.
                 GetComponentsInChildren<SignPillarScript>();
-            for (int j = 0; j < temp.Length; j++)
+            for (int j = 0; j < sidePillars.Length; j++)
             {
-                signPillarsOnSides.Add(temp[j]);
+                signPillarsOnSides.Add(sidePillars[j]);
             }
         }
 
@@ -272,16 +272,16 @@ public class GameManagerScript : MonoBehaviour
     /// </summary>
     public bool IsCollisionsInSingPillarsOnSides()
     {
-        bool isOk = false;
+        bool isCollision = false;
 
         for (int i = 0; i < signPillarsOnSides.Count; i++)
         {
-            isOk = signPillarsOnSides[i].IsCollision();
-            if (isOk)
+            isCollision = signPillarsOnSides[i].IsCollision();
+            if (isCollision)
                 break;
         }
 
-        return isOk;
+        return isCollision;
     }
 
     public bool safeTweening = true;

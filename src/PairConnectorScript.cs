@@ -485,7 +485,7 @@ public class PairConnectorScript : MonoBehaviour
         bool inCorrectDirection = false;
         bool inCorrectDirectionCorner = false;
 
-        float yOffset = 0.35f;
+        float barHeight = 0.35f;
 
         if (outerCorner != null)
         {
@@ -542,10 +542,10 @@ public class PairConnectorScript : MonoBehaviour
         {
             // Side rays started forward use a 0.6 bar height instead of 0.35, spanning around the
             // edge.
-            yOffset = 0.6f;
+            barHeight = 0.6f;
         }
 
-        newConnectionBar.DOScale(new Vector3(newConnectionBar.transform.localScale.x, yOffset, newConnectionBar.transform. localScale.z), 0.5f);
+        newConnectionBar.DOScale(new Vector3(newConnectionBar.transform.localScale.x, barHeight, newConnectionBar.transform. localScale.z), 0.5f);
 
         if (inCorrectDirection)
             connectionBarOuterShell = newConnectionBar;
@@ -640,10 +640,9 @@ public class PairConnectorScript : MonoBehaviour
     void AnimateDestroyConnectionBar(Transform connectionBarIn, bool corner = false)
     {
         // Shrinks the bar's height to 0 over 0.2 s, then destroys it.
-        Transform tempTransform = connectionBarIn;
-        tempTransform.DOKill();
+        connectionBarIn.DOKill();
 
-        tempTransform.DOScale(new Vector3(tempTransform.localScale.x, 0, tempTransform.localScale.z), 0.2f).
+        connectionBarIn.DOScale(new Vector3(connectionBarIn.localScale.x, 0, connectionBarIn.localScale.z), 0.2f).
             SetEase(Ease.OutCirc).
             OnComplete(() => DestroyConnectionBar(connectionBarIn, corner));
     }
@@ -677,26 +676,26 @@ public class PairConnectorScript : MonoBehaviour
     /// </summary>
     public static string GetSignStringFromEnum(EPairType signIn)
     {
-        string tempString = string.Empty;
+        string signName = string.Empty;
         switch (signIn)
         {
             case EPairType.CUBE:
-                tempString = "SignCube";
+                signName = "SignCube";
                 break;
 
             case EPairType.PLUS:
-                tempString = "SignPlus";
+                signName = "SignPlus";
                 break;
 
             case EPairType.SPHERE:
-                tempString = "SignSphere";
+                signName = "SignSphere";
                 break;
 
             case EPairType.TRIANGLE:
-                tempString = "SignTriangle";
+                signName = "SignTriangle";
                 break;
         }
 
-        return tempString;
+        return signName;
     }
 }

@@ -149,17 +149,15 @@ public class SideScript : MonoBehaviour {
 		RaycastHit[] hits = Physics.RaycastAll (ray, 100f);
 
 		float lastDistance = 1000f;
-		float lastDist = 1000f;
 		SideScript lastSideScript = null;
 		for (int i = 0; i < hits.Length; i++) {
 			if(hits[i].transform.CompareTag("SideTargetCollider") ) {
-                SideScript tempSideScript = hits [i].transform.parent.GetComponent<SideScript> ();
-                if (tempSideScript != null) {
+                SideScript hitSideScript = hits [i].transform.parent.GetComponent<SideScript> ();
+                if (hitSideScript != null) {
 					// Keeps the nearest SideTargetCollider hit; RaycastAll returns hits in no
 					// guaranteed order.
 					if(hits[i].distance < lastDistance) {
-						lastDist = hits [i].distance;
-						lastSideScript = tempSideScript;
+						lastSideScript = hitSideScript;
 						lastDistance = hits [i].distance;
 					}
 				}
@@ -481,12 +479,12 @@ public class SideScript : MonoBehaviour {
 
     public void ShowArrows(bool state) {
 
-        bool isTutorial = false;
+        bool hideArrowGroup = false;
         // Build indices above 12 and the trailer mode suppress the arrow group itself while still
         // placing highlights.
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex > 12 || GameManagerScript.Get().isTrailer2)
         {
-            isTutorial = true;
+            hideArrowGroup = true;
         }
 
         if(state) {
@@ -505,18 +503,18 @@ public class SideScript : MonoBehaviour {
 
                     if (sides[i].kostkaParent.rotateTrans.GetInstanceID().Equals(kostkaParent.rotateTrans.GetInstanceID()))
                     {
-                        Transform skinCenter = Instantiate(AssetsHolder.Get().touchHighlightSpritePrefab);
-                        skinCenter.position = sides[i].transform.position;
-                        skinCenter.transform.localEulerAngles = Vector3.zero;
-                        skinCenter.transform.eulerAngles = Vector3.zero;
-                        skinCenter.rotation = sides[i].transform.rotation;
-                        skinCenter.transform.parent = arrowsHelperGrouop.transform;
-                        skinCenter.position = skinCenter.position + skinCenter.transform.right * .3f;
-                        skinCenter.GetComponentInChildren<ArrowSpriteHelper>().ShowArrow(true);
+                        Transform touchHighlight = Instantiate(AssetsHolder.Get().touchHighlightSpritePrefab);
+                        touchHighlight.position = sides[i].transform.position;
+                        touchHighlight.transform.localEulerAngles = Vector3.zero;
+                        touchHighlight.transform.eulerAngles = Vector3.zero;
+                        touchHighlight.rotation = sides[i].transform.rotation;
+                        touchHighlight.transform.parent = arrowsHelperGrouop.transform;
+                        touchHighlight.position = touchHighlight.position + touchHighlight.transform.right * .3f;
+                        touchHighlight.GetComponentInChildren<ArrowSpriteHelper>().ShowArrow(true);
                     }
 				}
 			}
-            if(!isTutorial)
+            if(!hideArrowGroup)
     			arrowsHelperGrouop.GetComponent<ArrowsHelperGroup>().ShowArrows(state);
 		} else {
 

@@ -322,7 +322,7 @@ public class SignPillarScript : MonoBehaviour
 
     private Vector3 DetectTargetCollisionPositionOnMovingSide(Vector3 secondCubePosition)
     {
-        var directionToSet = (Vector3) Vector2.zero;
+        var directionToSet = Vector3.zero;
 
         var currentCubePosition =
             transform.parent.parent.parent.position - transform.position;
@@ -358,7 +358,7 @@ public class SignPillarScript : MonoBehaviour
 
     private Vector3 DetectTargetCollisionPositionOnRotatingKostka(Vector3 secondCubePosition)
     {
-        var directionToSet = (Vector3) Vector2.zero;
+        var directionToSet = Vector3.zero;
         var currentCubePosition =
             transform.parent.parent.parent.parent.position - transform.position;
 

@@ -102,7 +102,7 @@ public class TouchManager : MonoBehaviour
 
             bool sideClickImageFound = false;
             bool sideClickImageLocated = false;
-            SideScript sideTemp = null;
+            SideScript hitSide = null;
 
             RaycastHit[] hits = Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition));
             
@@ -110,7 +110,7 @@ public class TouchManager : MonoBehaviour
                 
                 if(hits[i].transform.CompareTag("SideTargetCollider")) {
                     sideClickImageLocated = true;
-                    sideTemp = hits[i].transform.parent.GetComponent<SideScript>();
+                    hitSide = hits[i].transform.parent.GetComponent<SideScript>();
                     // A hit on an inactive side is skipped and does not block a nearer active
                     // side.
                     if (hits[i].transform.parent.GetComponent<SideScript>().IsActive() && hits[i].distance < minSideTargetDistance) {
@@ -238,18 +238,18 @@ public class TouchManager : MonoBehaviour
         if (RevertKlocekButton.Get() != null && !RevertKlocekButton.Get().IsVisible() && !RevertKlocekButton.Get().IsAfterCloseCooldown() && GameManagerScript.Get().GetSelectedKloceksOnKostka().Count > 0)
             GameManagerScript.Get().DeselectSelectedKlocekOnKostkasEmergency();
 
-        bool bulbClicked = false;
+        bool stagingKlocekClicked = false;
         if (Input.GetMouseButtonDown(0)) {
-            bulbClicked = DetectKlocekOnStagingClick();
+            stagingKlocekClicked = DetectKlocekOnStagingClick();
             // A click on a staging block does not get past the locks while a lift is running.
             if (isLiftingKlocek)
-                bulbClicked = false;
+                stagingKlocekClicked = false;
         }
         
         // Order matters: the locks return early before the Escape and X keys, so while locked only
         // a drag or a staging-block click still reaches the input below.
         if(isTouchLock || LevelAnimator.Get().IsAnimatingLevel() || (isLiftingKlocek && !isLiftingKlocekDown)) {
-            if(!isDraggingKlocek && !bulbClicked)
+            if(!isDraggingKlocek && !stagingKlocekClicked)
                 return;
         }
         
