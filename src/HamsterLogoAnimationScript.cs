@@ -27,11 +27,11 @@ public class HamsterLogoAnimationScript : MonoBehaviour {
     void AnimateHamsterBetween()
     {
         // Scales from the current size, e.g. 1 becomes 1.05.
-        transform.DOScale(transform.localScale * 1.05f, 2f).SetEase(Ease.Linear).OnComplete(AnimateHamsterOutCO);
+        transform.DOScale(transform.localScale * 1.05f, 2f).SetEase(Ease.Linear).OnComplete(AnimateHamsterOut);
         FindObjectOfType<BloomControl>().BloomHamsterOut();
     }
 
-    void AnimateHamsterOutCO()
+    void AnimateHamsterOut()
     {
         MasterAudio.PlaySound(AudioConfig.ANIMATE_LEVEL_OUT, 0.3f, 0.8f);
         transform.DOScale(Vector3.one * 0.01f, 0.3f).SetEase(Ease.InBack).OnComplete(NextLevel);

@@ -69,8 +69,8 @@ public class KostkaCornerScript : MonoBehaviour, IKlocekMaterial {
 		if(signInType != null) {
 			DestroyImmediate(signInType.transform.gameObject);
 		}
-		Mesh roundedMesh = (Mesh)Resources.Load("Models/simple_cube", typeof(Mesh));
-		GetComponent<MeshFilter>().sharedMesh = roundedMesh;
+		Mesh cubeMesh = (Mesh)Resources.Load("Models/simple_cube", typeof(Mesh));
+		GetComponent<MeshFilter>().sharedMesh = cubeMesh;
 	}
 
 	public void CallChangeMeshToDoubleTurnInEditor() {

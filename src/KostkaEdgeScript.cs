@@ -94,14 +94,14 @@ public class KostkaEdgeScript : MonoBehaviour, IKlocekMaterial {
 	}
 
 	public void CallChangeMeshToCubeInEditor() {
-		Mesh roundedMesh = (Mesh)Resources.Load("Models/simple_cube", typeof(Mesh));
-		GetComponent<MeshFilter>().sharedMesh = roundedMesh;
+		Mesh cubeMesh = (Mesh)Resources.Load("Models/simple_cube", typeof(Mesh));
+		GetComponent<MeshFilter>().sharedMesh = cubeMesh;
 		isRounded = false;
 		EdgesContainer container = transform.GetComponentInChildren<EdgesContainer>();
 		if(container != null) {
 			MeshFilter[] meshFilters = container.GetComponentsInChildren<MeshFilter>();
 			for(int i = 0; i < meshFilters.Length; i++) {
-				meshFilters[i].sharedMesh = roundedMesh;
+				meshFilters[i].sharedMesh = cubeMesh;
 			}
 		}
 	}

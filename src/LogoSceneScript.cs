@@ -25,17 +25,17 @@ public class LogoSceneScript : MonoBehaviour
 		timeleft -= Time.deltaTime;
 		accum += Time.timeScale / Time.deltaTime;
 		frames++;
-		if ((double)timeleft <= 0.0)
+		if (timeleft <= 0f)
 		{
 			// Mean per-frame rate, e.g. 30 frames of 1/60s give 60.
-			float num = accum / (float)frames;
-			if ((int)num > maxFps && (int)num < 9999)
+			float fps = accum / frames;
+			if ((int)fps > maxFps && (int)fps < 9999)
 			{
-				maxFps = (int)num;
+				maxFps = (int)fps;
 			}
-			if ((int)num < minFps && (int)num > 0)
+			if ((int)fps < minFps && (int)fps > 0)
 			{
-				minFps = (int)num;
+				minFps = (int)fps;
 			}
 			timeleft = updateInterval;
 			accum = 0f;

@@ -9,7 +9,7 @@ public static class MathHelper
 {
     public static float Round(float value, int digits)
     {
-        float rounded = (float)Math.Round((double)value, digits, MidpointRounding.AwayFromZero);
+        float rounded = (float)Math.Round(value, digits, MidpointRounding.AwayFromZero);
         // -0 becomes 0, so it also prints as 0.
         return rounded == 0f ? 0f : rounded;
     }

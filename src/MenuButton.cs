@@ -20,7 +20,7 @@ public class MenuButton : MonoBehaviour
 	{
 		// Build indices 0 and 1 start with the menu button hidden and unclickable; every other
 		// level shows it at half alpha.
-		if (SceneManager.GetActiveScene ().buildIndex == (0) || SceneManager.GetActiveScene ().buildIndex == (1)) {
+		if (SceneManager.GetActiveScene ().buildIndex == 0 || SceneManager.GetActiveScene ().buildIndex == 1) {
 			image.DOFade (0f, 0.0f);
 			button.interactable = false;
 		}

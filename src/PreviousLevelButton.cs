@@ -39,11 +39,10 @@ public class PreviousLevelButton : MonoBehaviour
 
 	public void RefreshButtonState(int newLevelIndex)
 	{		
-		int levelIndex = newLevelIndex;
 		// Stops any click blink still running, so its OnComplete cannot fade the image back in
 		// after a hide.
 		image.DOKill ();
-		if (levelIndex > 0 || FileBasedPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
+		if (newLevelIndex > 0 || FileBasedPrefs.GetInt("level_progress", 0) >= SceneManager.sceneCountInBuildSettings) {
 			image.DOFade (1f, 0.2f);
 			button.interactable = true;
 		} else {

@@ -99,14 +99,14 @@ public class SignScript : MonoBehaviour
             {
                 // One shared random delay keeps the scale-up and the sprite fades in step, while
                 // different markers start at different times.
-                float d = Random.Range(0.2f, 0.4f);
+                float delay = Random.Range(0.2f, 0.4f);
                 beamHolder.transform.DOKill();
                 // The pop-in ends by handing over to LoopBeam, so the wandering only begins once
                 // the beam has fully grown.
-                beamHolder.transform.DOScale(new Vector3(1f, 0.5f, 1f), 0.6f).SetDelay(d).SetEase(Ease.OutBack).OnComplete(LoopBeam);
+                beamHolder.transform.DOScale(new Vector3(1f, 0.5f, 1f), 0.6f).SetDelay(delay).SetEase(Ease.OutBack).OnComplete(LoopBeam);
                 for(int i=0; i<beamSprites.Length; i++)
                 {
-                    beamSprites[i].DOFade(0.5f, 0.3f).SetDelay(d);
+                    beamSprites[i].DOFade(0.5f, 0.3f).SetDelay(delay);
                 }
             }
             

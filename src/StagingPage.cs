@@ -49,9 +49,9 @@ public class StagingPage : MonoBehaviour
     /// so it can be edited.
     /// </summary>
     public void EditThisInEditor() {
-        StagingPage[] s = transform.parent.GetComponentsInChildren<StagingPage>();
-        for (int i=0; i<s.Length; i++) {
-            s[i].transform.localPosition = Vector3.one * 20f;
+        StagingPage[] pages = transform.parent.GetComponentsInChildren<StagingPage>();
+        for (int i=0; i<pages.Length; i++) {
+            pages[i].transform.localPosition = Vector3.one * 20f;
         }
         transform.localPosition = Vector3.zero;
     }

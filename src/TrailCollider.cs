@@ -16,12 +16,12 @@ public class TrailCollider : MonoBehaviour
     void Start()
     {
         trailCornerParent = transform.parent.GetComponent<TrailCornerRender>();
-        TrailCollider[] c = transform.parent.GetComponentsInChildren<TrailCollider>();
-        for (int i=0; i<c.Length; i++) {
+        TrailCollider[] colliders = transform.parent.GetComponentsInChildren<TrailCollider>();
+        for (int i=0; i<colliders.Length; i++) {
             // Expects exactly one sibling with the opposite isFront; with none, secondCollider
             // stays null and OnTriggerExit on the back trigger throws.
-            if (c[i].isFront != isFront) {
-                secondCollider = c[i];
+            if (colliders[i].isFront != isFront) {
+                secondCollider = colliders[i];
                 break;
             }
         }
